@@ -11,10 +11,10 @@ public static class CameraUtil {
     /// </summary>
     static List<Tween> tweens = new List<Tween>();
 
-    public static IEnumerator MoveCameraYield (Camera cam, Camera target, float duration, bool useEulerAngles = false) {
+    public static IEnumerator MoveCameraYield (this Camera cam, Camera target, float duration, bool useEulerAngles = false) {
         yield return MoveCameraTween(cam, target, duration, useEulerAngles).WaitForCompletion();
     }
-    public static Tween MoveCameraTween (Camera cam, Camera target, float duration, bool useEulerAngles = false) {
+    public static Tween MoveCameraTween (this Camera cam, Camera target, float duration, bool useEulerAngles = false) {
         // Entries can be null if a tween was killed elsewhere; skip those.
         foreach (var i in tweens) {
             if(i != null)

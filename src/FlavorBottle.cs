@@ -2,7 +2,6 @@ using System.Collections;
 using DG.Tweening;
 using DraveTia;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 public class FlavorBottle : MonoBehaviour {
     private Animator anim;

@@ -1,5 +1,3 @@
-using Com.Ootii.Base;
-using DataCollect;
 using DG.Tweening;
 using UnityEngine;
 

@@ -1,9 +1,6 @@
-using DataCollect;
 using UnityEngine;
 using UnityEngine.UI;
-using Com.Ootii.Base;
 using UnityEngine.Events;
-using Yuki;
 
 public class UiFruitDrag:MonoBehaviour
 {

@@ -1,9 +1,7 @@
 using DG.Tweening;
  using DraveTia;
  using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Events;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 /// <summary>

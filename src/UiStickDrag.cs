@@ -1,5 +1,4 @@
 using DG.Tweening;
-using DoozyUI;
 using DraveTia;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Com.Ootii.Base;
 using DG.Tweening;
 using System;
 using System.Collections.Generic;

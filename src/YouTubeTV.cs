@@ -2,7 +2,6 @@ using UnityEngine;
 using Talmenix.Framework;
 using DG.Tweening;
 using UnityEngine.EventSystems;
-using Talmenix.Framework.LongPress;
 using System;
 using Talmenix.Framework.Extension;
 

@@ -139,7 +139,7 @@ namespace DraveTia {
             }
         }
 
-        public void PlaySoundTo (string key, AudioSource aud, bool loop = false, float delay = -1) {
+        public void PlaySoundTo (string key, AudioSource aud = null, bool loop = false, float delay = -1) {
 
             //using default audio when not provided by user
             if (aud == null) {
@@ -216,7 +216,7 @@ namespace DraveTia {
             }
         }
 
-        public void PlayObjectSoundTo(string key, AudioSource aud, bool loop = false, float delay = -1) {
+        public void PlayObjectSoundTo(string key, AudioSource aud = null, bool loop = false, float delay = -1) {
 
             //using default audio when not provided by user
             if (aud == null) {

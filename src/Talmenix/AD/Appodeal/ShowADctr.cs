@@ -1,5 +1,4 @@
 using UnityEngine;
-using BabyModuleDotNet;
 using UnityEngine.SceneManagement;
 
 namespace Talmenix.AD.Appodeal
