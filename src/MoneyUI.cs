@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
-using DG.Tweening.Plugins.Core.PathCore;
 
 public class MoneyUI : MonoBehaviour
 {
