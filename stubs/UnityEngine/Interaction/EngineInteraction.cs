@@ -73,7 +73,7 @@ namespace UnityEngine
             Vector2 pos = Input.mousePosition;
             bool down = Input.GetMouseButtonDown(0), held = Input.GetMouseButton(0), up = Input.GetMouseButtonUp(0);
 
-            // Unity's OnMouse* messages: physics only, through Camera.main.
+            // Unity's OnMouse* messages: physics only.
             if (down) {
                 mouseDownTarget = PhysicsTarget(pos);
                 SendToScripts(mouseDownTarget, "OnMouseDown", null);
@@ -134,7 +134,7 @@ namespace UnityEngine
             }
         }
 
-        // The object under the pointer: UI graphics first, else a physics hit through Camera.main.
+        // The object under the pointer: UI graphics first, else a physics hit through the cameras.
         static GameObject RaycastPointer(Vector2 pos) => UITarget(pos) ?? PhysicsTarget(pos);
 
         // The topmost (last in hierarchy order) raycast-target Graphic under a Canvas containing pos.
@@ -149,11 +149,19 @@ namespace UnityEngine
             return top;
         }
 
+        // The nearest hit through the topmost (highest depth) enabled camera that hits anything.
         static GameObject PhysicsTarget(Vector2 pos) {
-            var cam = Camera.main;
-            if (cam == null) return null;
-            var hits = Physics.Hits(cam.ScreenPointToRay(pos), cam.farClipPlane - cam.nearClipPlane, Physics.DefaultRaycastLayers);
-            return hits.Count > 0 ? hits[0].collider.gameObject : null;
+            foreach (var cam in CamerasByDepth()) {
+                var hits = Physics.Hits(cam.ScreenPointToRay(pos), cam.farClipPlane - cam.nearClipPlane, Physics.DefaultRaycastLayers);
+                if (hits.Count > 0) return hits[0].collider.gameObject;
+            }
+            return null;
+        }
+
+        static List<Camera> CamerasByDepth() {
+            var cams = SceneComponents<Camera>().FindAll(c => c.enabled);
+            cams.Sort((a, b) => b.depth.CompareTo(a.depth));
+            return cams;
         }
 
         static bool Receives(Component c) => !(c is Behaviour b) || b.enabled;
@@ -186,12 +194,19 @@ namespace UnityEngine
             }
         }
 
-        // host: the screen point of an object: a UI rectangle's centre, else its first enabled collider's bounds centre, else its position, through Camera.main.
+        // host: the screen point of an object: a UI rectangle's centre, else its first enabled collider's bounds centre, else its position, through the topmost camera whose pointer ray there reaches it (else Camera.main).
         public static Vector2 ScreenPointOf(GameObject go) {
             if (go.transform is RectTransform rt && rt.UnderCanvas) return rt.WorldCenter;
             Vector3 world = go.transform.position;
             foreach (var c in go.GetComponents<Collider>()) {
                 if (c.enabled) { world = c.bounds.center; break; }
+            }
+            foreach (var cam in CamerasByDepth()) {
+                Vector2 p = cam.WorldToScreenPoint(world);
+                var hit = PhysicsTarget(p);
+                for (var t = hit != null ? hit.transform : null; t != null; t = t.parent) {
+                    if (t == go.transform) return p;
+                }
             }
             return Camera.main.WorldToScreenPoint(world);
         }
