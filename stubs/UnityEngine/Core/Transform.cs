@@ -110,6 +110,11 @@ namespace UnityEngine {
 
         public Transform FindChild(string n) => Find(n);
 
+        public bool IsChildOf(Transform parent) {
+            for (var t = this; t != null; t = t.parentT) if (t == parent) return true;
+            return false;
+        }
+
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
     }
 }
