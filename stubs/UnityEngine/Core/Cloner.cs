@@ -30,6 +30,7 @@ namespace UnityEngine {
             if (parent is null || parent.destroyed) {
                 t.localPos = hasPose ? pos : src.tr.position;
                 t.localRot = hasPose ? rot : src.tr.rotation;
+                if (!hasPose) t.localScl = src.tr.lossyScale;
             } else {
                 t.parentT = parent;
                 parent.children.Add(t);
