@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine {
     public static partial class Engine {
@@ -189,20 +190,18 @@ namespace UnityEngine {
             foreach (var k in go.tr.children) Preorder(k.go, list);
         }
 
-        // Brings every behaviour under root in line with its activation: Awake, OnEnable, OnDisable.
+        // Brings every behaviour under root in line with its activation (Awake, OnEnable, OnDisable),
+        // in execution order, then hierarchy order.
         internal static void Refresh(GameObject root) {
             if (root.isAsset) return;
             var list = new List<GameObject>();
             Preorder(root, list);
-            foreach (var go in list) {
-                if (go.destroyed || go.isAsset) continue;
-                bool active = go.activeInHierarchy;
-                foreach (var c in go.components.ToArray()) {
-                    if (c is MonoBehaviour mb && !mb.destroyed) {
-                        UpdateState(mb, active);
-                        if (!go.activeInHierarchy) StopCoroutines(mb);
-                    }
-                }
+            var mbs = new List<MonoBehaviour>();
+            foreach (var go in list) foreach (var c in go.components) if (c is MonoBehaviour mb) mbs.Add(mb);
+            foreach (var mb in mbs.OrderBy(b => b.order)) {
+                if (mb.destroyed || mb.go.isAsset) continue;
+                UpdateState(mb, mb.go.activeInHierarchy);
+                if (!mb.go.activeInHierarchy) StopCoroutines(mb);
             }
         }
 
