@@ -68,6 +68,10 @@ public static class MainScene {
         Pfg.ui.backBtn = Ui("返回", Canvas, new Vector2(60, 660), new Vector2(80, 80));
         Pfg.ui.backBtn.AddComponent<Image>();
 
+        var wipe = Scenery.Obj("UVWipe", game).AddComponent<ControlUV>();
+        wipe.cover = Scenery.Obj("cover", wipe.gameObject).AddComponent<MeshRenderer>();
+        wipe.cover.gameObject.SetActive(false);
+
         var stages = new List<PFStage> {
             OpeningScene.Build()
         };
@@ -158,7 +162,7 @@ public static class MainScene {
     /// <summary>
     /// A belt icon prefab: a small box the pointer can pick, with a price tag child.
     /// </summary>
-    public static GameObject BeltIcon(string name, string product = "免费", int price = 0) {
+    public static GameObject BeltIcon(string name, string product = "免费") {
         return Scenery.Prefab(() => {
             var icon = Scenery.Box(name, null, Vector3.zero, new Vector3(1.6f, 1.6f, 0.4f));
             var tag = Scenery.Obj("price", icon, new Vector3(0.6f, 0.6f, -0.3f)).AddComponent<PriceTag>();
