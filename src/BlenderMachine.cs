@@ -256,7 +256,7 @@ public class BlenderMachine : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     private IEnumerator SkipCoroutine() {
         BlendOver();
         for (var i = bowlIndex; i < srcCon.fluids.Length; i++) {
-            srcCon.fluids[i].Fill(1, 0.5f);
+            StartCoroutine(srcCon.fluids[i].Fill(1, 0.5f));
         }
 
         srcCon.FillComplete(0.5f);

@@ -26,7 +26,7 @@ public class SourceBowl : MonoBehaviour
     /// Animates from the state left by the last fill. Afterwards initScale holds the reached scale,
     /// so amount is always measured against the original range endpoints.
     /// </summary>
-    public IEnumerator Fill(float amount, float time, Color? color)
+    public IEnumerator Fill(float amount, float time, Color? color = null)
     {
         amount = Mathf.Clamp01(amount);
         var t = 0f;
