@@ -216,8 +216,3 @@ public class CharBuyer : MonoBehaviour
         anim.SetTrigger("sad");
     }
 }
-public class PayData
-{
-    public Transform handTrans;
-    public PopsicleData popData;
-}

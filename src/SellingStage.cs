@@ -167,7 +167,7 @@ public class SellingStage : PFStage
                 while (!charMgr.CurrentBuyer.IsDaiji)
                     yield return null;
                 // Not awaited. The sign drops 1 s later while the customer is still leaving.
-                charMgr.CurrentBuyer.MoveTo(charMgr.exitTrans, 1.6f);
+                charMgr.CurrentBuyer.MoveTo(charMgr.exitTrans, 1.6f, true);
                 yield return new WaitForSeconds(1f);
                 sign.gameObject.SetActive(true);
                 sign.Drop();
