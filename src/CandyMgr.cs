@@ -6,6 +6,8 @@ using Talmenix.Framework.Android.Callbacks;
 using Talmenix.Framework.Extension;
 using DG.Tweening;
 using DraveTia;
+using Appodeal = Talmenix.AD.Appodeal;
+using BabyModule = Talmenix.BabyModule;
 using System;
 using System.Collections;
 using System.IO;

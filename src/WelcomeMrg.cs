@@ -2,6 +2,8 @@ using Talmenix;
 using Talmenix.AD;
 using Talmenix.Framework;
 using Talmenix.Framework.Extension;
+using DraveTia;
+using Appodeal = Talmenix.AD.Appodeal;
 using DG.Tweening;
 using System.Collections;
 using UnityEngine;
