@@ -67,18 +67,19 @@ namespace UnityEngine {
 
         public T GetComponentInChildren<T>(bool includeInactive = false) {
             var r = new List<T>();
-            Collect(r, includeInactive, true);
+            Collect(r, includeInactive, true, true);
             return r.Count > 0 ? r[0] : default;
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
             var r = new List<T>();
-            Collect(r, includeInactive, false);
+            Collect(r, includeInactive, false, true);
             return r.ToArray();
         }
 
-        bool Collect<T>(List<T> r, bool includeInactive, bool first) {
-            if (!includeInactive && !activeInHierarchy) return false;
+        // The object searched is always included; below it, inactive children are skipped unless asked for.
+        bool Collect<T>(List<T> r, bool includeInactive, bool first, bool self = false) {
+            if (!includeInactive && !self && !activeSelf) return false;
             foreach (var c in components) {
                 if (c is T t) {
                     r.Add(t);
