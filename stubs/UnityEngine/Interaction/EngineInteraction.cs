@@ -194,7 +194,7 @@ namespace UnityEngine
             }
         }
 
-        // host: the screen point of an object: a UI rectangle's centre, else its first enabled collider's bounds centre, else its position, through the topmost camera whose pointer ray there reaches it (else Camera.main).
+        // host: the screen point of an object: a UI rectangle's centre, else its first enabled collider's bounds centre, else its position, through the topmost camera that shows it on screen and whose pointer ray there reaches it (else Camera.main).
         public static Vector2 ScreenPointOf(GameObject go) {
             if (go.transform is RectTransform rt && rt.UnderCanvas) return rt.WorldCenter;
             Vector3 world = go.transform.position;
@@ -202,7 +202,10 @@ namespace UnityEngine
                 if (c.enabled) { world = c.bounds.center; break; }
             }
             foreach (var cam in CamerasByDepth()) {
-                Vector2 p = cam.WorldToScreenPoint(world);
+                Vector3 s = cam.WorldToScreenPoint(world);
+                Vector2 p = s;
+                // Only a point on the screen, in front of the camera, can be pointed at.
+                if (s.z <= 0 || p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height) continue;
                 var hit = PhysicsTarget(p);
                 for (var t = hit != null ? hit.transform : null; t != null; t = t.parent) {
                     if (t == go.transform) return p;
