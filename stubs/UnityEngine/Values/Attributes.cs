@@ -51,16 +51,3 @@ namespace UnityEngine {
         public DefaultExecutionOrder(int order) { this.order = order; }
     }
 }
-
-namespace UnityEngine.Serialization {
-    // The namespace is only imported by the scripts; this type makes it exist.
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class FormerlySerializedAsAttribute : Attribute {
-        public FormerlySerializedAsAttribute(string oldName) { }
-    }
-}
-
-namespace UnityEngine.Assertions {
-    // The namespace is only imported by the scripts; this type makes it exist.
-    public static class Assert { }
-}
