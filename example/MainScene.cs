@@ -17,7 +17,8 @@ public static class MainScene {
 
     // Every key the game scene's scripts ask the sound master for.
     static readonly string[] soundKeys = {
-        "00001", "00002", "00004", "00005", "006", "007", "009", "010", "01001", "01005", "01011",
+        "00001", "00002", "00004", "00005", "006", "007", "009", "010", "01001", "01002", "01003",
+        "01004", "01005", "01006", "01007", "01008", "01009", "01011",
         "011", "012", "013", "018", "019", "020", "02001", "02002", "02003", "02004", "02005",
         "02006", "02007", "02008", "02009", "02010", "021", "024", "026", "028", "029", "030",
         "03003", "032", "033_1", "033_2", "036", "037", "038", "039", "040", "041", "044", "045",
@@ -73,7 +74,8 @@ public static class MainScene {
         wipe.cover.gameObject.SetActive(false);
 
         var stages = new List<PFStage> {
-            OpeningScene.Build()
+            OpeningScene.Build(),
+            MixingScene.Build()
         };
         Pfg.stages = stages.ToArray();
         Pfg.store.products = Products.ToArray();
