@@ -23,7 +23,8 @@ public static class MainScene {
         "02006", "02007", "02008", "02009", "02010", "021", "024", "026", "028", "029", "030",
         "03003", "032", "033_1", "033_2", "036", "037", "038", "039", "040", "041", "044", "045",
         "046", "047", "048", "049", "050", "05001", "051", "052", "053", "056", "057", "058",
-        "059", "060", "06001", "06002", "061", "064", "065", "walk"
+        "059", "060", "06001", "06002", "06003", "06004", "06005", "06006", "06007", "061", "064",
+        "065", "walk"
     };
 
     public static void Build() {
@@ -75,7 +76,8 @@ public static class MainScene {
 
         var stages = new List<PFStage> {
             OpeningScene.Build(),
-            MixingScene.Build()
+            MixingScene.Build(),
+            SellingScene.Build()
         };
         Pfg.stages = stages.ToArray();
         Pfg.store.products = Products.ToArray();
