@@ -25,10 +25,14 @@ public static class Program {
 /// </summary>
 public static class Scenes {
 
+    public const string Welcome = "欢迎界面";
+    public const string Loading = "loading";
     public const string Main = "主场景";
-    public const string First = Main;
+    public const string First = Welcome;
 
     public static void Register() {
+        Engine.RegisterScene(Welcome, WelcomeScene.Build);
+        Engine.RegisterScene(Loading, WelcomeScene.BuildLoading);
         Engine.RegisterScene(Main, MainScene.Build);
     }
 }
