@@ -77,6 +77,7 @@ public static class MainScene {
         var stages = new List<PFStage> {
             OpeningScene.Build(),
             MixingScene.Build(),
+            PackagingScene.Build(),
             SellingScene.Build()
         };
         Pfg.stages = stages.ToArray();

@@ -1,0 +1,166 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The packaging stage, started through PFG with the popsicles Freezing hands over: each round
+/// the player taps a package on the carousel, drags the first popsicle on the plate onto it and
+/// pulls the seal lever.
+/// </summary>
+public class PackagingTests : EngineTest {
+
+    // Rounds choose packages 1, 2 and 3: each is in view on the carousel when its round starts.
+    public static readonly string[] Play = {
+        "wait 7",
+        "tap 包装选项1(Clone)", "wait 1.5", "drag body/雪糕 包装袋1(Clone)", "wait 4", "drag 拉杆 拉杆下", "wait 4.5",
+        "tap 包装选项2(Clone)", "wait 1.5", "drag body/雪糕 包装袋2(Clone)", "wait 4", "drag 拉杆 拉杆下", "wait 4.5",
+        "tap 包装选项3(Clone)", "wait 1.5", "drag body/雪糕 包装袋3(Clone)", "wait 4", "drag 拉杆 拉杆下", "wait 4.5"
+    };
+
+    static readonly string[][] fruits = { new[] { "猕猴桃" }, new string[0], new[] { "苹果", "香蕉" } };
+
+    /// <summary>
+    /// Stands in for Freezing: hands over the frozen moulds at once.
+    /// </summary>
+    class FrozenPopsicles : PFStage {
+        public GameObject[] molds;
+        public override string StageName => "freezing";
+        public override object FinalData => molds;
+        public override void SetData(object data) { }
+        public override void Initiate() { NextStage(); }
+        public override void Skip() { }
+    }
+
+    /// <summary>
+    /// Stands in for Selling: keeps what PFG hands it.
+    /// </summary>
+    class Received : PFStage {
+        public GameObject[] packages;
+        public override string StageName => "Selling";
+        public override object FinalData => null;
+        public override void SetData(object data) { packages = (GameObject[])data; }
+        public override void Initiate() { }
+        public override void Skip() { }
+    }
+
+    // Moulds as Freezing leaves them on its export plate: a stick in StickParent, the frost on,
+    // PopsicleData filled, one box collider on the root.
+    static GameObject[] Moulds() {
+        var mould = Props.Mould("模具");
+        var plate = new GameObject("出冰盘");
+        var molds = new GameObject[3];
+        for (int i = 0; i < 3; i++) {
+            var m = Object.Instantiate(mould, plate.transform);
+            m.transform.localPosition = new Vector3(i, 0, 0);
+            var data = m.AddComponent<PopsicleData>();
+            data.SourceCount = i + 1;
+            data.Fruits.AddRange(fruits[i]);
+            Scenery.Obj("stick", m.transform.Find("body/mould/StickParent").gameObject);
+            m.transform.Find("body/雪糕/冰冻").gameObject.SetActive(true);
+            m.AddComponent<BoxCollider>();
+            molds[i] = m;
+        }
+        return molds;
+    }
+
+    Received next;
+    PackagingStage stage;
+
+    // From the start until PFG hands Freezing's popsicles to Packaging.
+    void StartPackaging() {
+        var pfg = LoadMain();
+        stage = pfg.stages.OfType<PackagingStage>().Single();
+        var freezing = Scenery.Obj("freezing", pfg.gameObject).AddComponent<FrozenPopsicles>();
+        freezing.molds = Moulds();
+        next = Scenery.Obj("selling", pfg.gameObject).AddComponent<Received>();
+        pfg.stages = new PFStage[] { pfg.CurrentStage, freezing, stage, next };
+        pfg.Skip();
+    }
+
+    [Fact]
+    public void EachRoundPacksOnePopsicleIntoTheChosenPackage() {
+        StartPackaging();
+        Assert.Same(stage, PFG.Ins.CurrentStage);
+        foreach (var line in Play) {
+            Player.Run(line);
+        }
+        AssertNoExceptions();
+        Assert.Same(next, PFG.Ins.CurrentStage);
+        Assert.Equal(3, next.packages.Length);
+        for (int i = 0; i < 3; i++) {
+            var package = next.packages[i].GetComponent<PopCoverStage2>();
+            var cover = stage.popSelect.packages[i + 1].GetComponent<PopCoverStage1>();
+            Assert.Same(cover.rend.sharedMaterial, package.rend.sharedMaterial);
+            var data = package.GetComponent<PopsicleData>();
+            Assert.Equal(i + 1, data.SourceCount);
+            Assert.Equal(fruits[i], data.Fruits);
+            Assert.Equal("stick", package.popsicle.transform.Find("mould/StickParent").GetChild(0).name);
+        }
+    }
+
+    [Fact]
+    public void DropOffThePackagePutsThePopsicleBack() {
+        StartPackaging();
+        foreach (var line in new[] { "wait 7", "tap 包装选项1(Clone)", "wait 1.5" }) {
+            Player.Run(line);
+        }
+        var mould = Player.Find("body/雪糕").transform.parent.parent;
+        var origin = mould.position;
+        Player.Run("drag body/雪糕 桌面");
+        Assert.True(Player.Find("objects/012").GetComponent<AudioSource>().isPlaying);
+        Engine.Run(3);
+        Assert.Equal(origin, mould.position);
+        Assert.True(mould.GetComponent<Collider>().enabled);
+        Assert.Null(stage.popSelect.CompleteProduct);
+        Assert.Null(Player.Find("包装袋1(Clone)").GetComponent<PopsicleData>());
+        Assert.False(stage.popSelect.Completed);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void CarouselChangePositionsWrapsAround() {
+        var selector = LoadMain().stages.OfType<PackagingStage>().Single().selectorUI;
+        selector.enabled = true;
+        Engine.Step();
+
+        selector.ChangePositions(-1);
+        Assert.Equal(3, LitDot(selector));
+        Assert.Equal("包装选项1(Clone)", Centred(selector));
+        selector.ChangePositions(1);
+        Assert.Equal(0, LitDot(selector));
+        Assert.Equal("包装选项0(Clone)", Centred(selector));
+    }
+
+    static int LitDot(PackageSelector selector) {
+        var dots = selector.indicatorContainer.GetComponentsInChildren<UnityEngine.UI.Image>();
+        Assert.Equal(PackagingScene.PackageCount, dots.Length);
+        Assert.Single(dots, d => d.color.a == 1);
+        return System.Array.FindIndex(dots, d => d.color.a == 1);
+    }
+
+    static string Centred(PackageSelector selector) {
+        var items = selector.anchorTrans.Cast<Transform>();
+        return items.Single(t => t.localPosition == Vector3.zero).name;
+    }
+
+    [Fact]
+    public void SkipPacksEveryPopsicleAtOnce() {
+        StartPackaging();
+        var molds = stage.molds;
+        Engine.Run(1);
+        PFG.Ins.Skip();
+        Engine.Step();
+
+        Assert.Same(next, PFG.Ins.CurrentStage);
+        Assert.Equal(3, next.packages.Length);
+        var materials = stage.popSelect.packages.Select(p => p.GetComponent<PopCoverStage1>().rend.sharedMaterial);
+        for (int i = 0; i < 3; i++) {
+            Assert.True(molds[i] == null);
+            var package = next.packages[i].GetComponent<PopCoverStage2>();
+            Assert.Contains(package.rend.sharedMaterial, materials);
+            Assert.Equal(i + 1, package.GetComponent<PopsicleData>().SourceCount);
+            Assert.Equal(fruits[i], package.GetComponent<PopsicleData>().Fruits);
+        }
+        AssertNoExceptions();
+    }
+}
