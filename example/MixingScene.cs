@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class MixingScene {
 
-    public static readonly string[] Flavors = { "草莓", "芒果", "蓝莓", "巧克力" };
+    static readonly string[] Flavors = { "草莓", "芒果", "蓝莓", "巧克力" };
     static readonly Color[] baseColors = {
         new Color(1f, 0.3f, 0.4f, 1), new Color(1f, 0.75f, 0.2f, 1), new Color(0.4f, 0.3f, 0.9f, 1), new Color(0.45f, 0.25f, 0.1f, 1)
     };
