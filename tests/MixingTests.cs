@@ -31,8 +31,26 @@ public class MixingTests : EngineTest {
         .Concat(Bowl("草莓", "芒果")).Concat(Bowl("芒果", "芒果")).Concat(Bowl("芒果", "草莓"))
         .Concat(new[] { "tap OK完成", "wait 1" }).ToArray();
 
-    static MixingStage StartMixing() {
+    /// <summary>
+    /// Stands after Mixing in these tests and keeps what PFG hands on to it.
+    /// </summary>
+    sealed class HandOver : PFStage {
+        public object Data;
+        public override string StageName => "next";
+        public override object FinalData => null;
+        public override void SetData(object data) => Data = data;
+        public override void Initiate() { }
+        public override void Skip() { }
+    }
+
+    HandOver next;
+
+    // The opening runs out and PFG hands over to Mixing.
+    MixingStage StartMixing() {
         var pfg = LoadMain();
+        int mixing = System.Array.FindIndex(pfg.stages, s => s is MixingStage);
+        next = Scenery.Obj("next", pfg.gameObject).AddComponent<HandOver>();
+        pfg.stages = pfg.stages.Take(mixing + 1).Append(next).ToArray();
         Engine.RunUntil(() => pfg.CurrentStage is MixingStage);
         return (MixingStage)pfg.CurrentStage;
     }
@@ -61,6 +79,7 @@ public class MixingTests : EngineTest {
         AssertBowl(stage, 2, 1, 0, 2);
         Assert.NotEqual(stage.blender.config.GetColor(0, 1), stage.blender.config.GetColor(1, 0));
         Assert.Same(stage.blender.FinalFlavorData, stage.FinalData);
+        Assert.Same(stage.FinalData, next.Data);
         AssertNoExceptions();
     }
 
@@ -131,6 +150,7 @@ public class MixingTests : EngineTest {
             Assert.Equal(stage.srcCon.fluids[i].fluidEndY, stage.srcCon.fluids[i].fluid.transform.localPosition.y, 3);
         }
         Assert.True(stage.blender.OperationCompleted);
+        Assert.Same(data, next.Data);
         Assert.DoesNotContain("[Log] 原汁导入开始", Engine.Log);
         AssertNoExceptions();
     }
