@@ -66,7 +66,9 @@ public class PackagingTests : EngineTest {
     Received next;
     PackagingStage stage;
 
-    // From the start until PFG hands Freezing's popsicles to Packaging.
+    // From the start until PFG hands Freezing's popsicles to Packaging, with a stand-in after it
+    // for Selling. (Once FreezingTests.Play exists, the earlier stages are played here instead of
+    // handing over made-up moulds; the tests compare against whatever moulds arrive.)
     void StartPackaging() {
         var pfg = LoadMain();
         stage = pfg.stages.OfType<PackagingStage>().Single();
@@ -75,26 +77,29 @@ public class PackagingTests : EngineTest {
         next = Scenery.Obj("selling", pfg.gameObject).AddComponent<Received>();
         pfg.stages = new PFStage[] { pfg.CurrentStage, freezing, stage, next };
         pfg.Skip();
+        Assert.Same(stage, PFG.Ins.CurrentStage);
+    }
+
+    static string Contents(GameObject go) {
+        var data = go.GetComponent<PopsicleData>();
+        return data.SourceCount + ":" + string.Join(",", data.Fruits);
     }
 
     [Fact]
     public void EachRoundPacksOnePopsicleIntoTheChosenPackage() {
         StartPackaging();
-        Assert.Same(stage, PFG.Ins.CurrentStage);
+        var contents = stage.molds.Select(Contents).ToArray();
         foreach (var line in Play) {
             Player.Run(line);
         }
         AssertNoExceptions();
         Assert.Same(next, PFG.Ins.CurrentStage);
-        Assert.Equal(3, next.packages.Length);
-        for (int i = 0; i < 3; i++) {
+        Assert.Equal(contents, next.packages.Select(Contents));
+        for (int i = 0; i < next.packages.Length; i++) {
             var package = next.packages[i].GetComponent<PopCoverStage2>();
             var cover = stage.popSelect.packages[i + 1].GetComponent<PopCoverStage1>();
             Assert.Same(cover.rend.sharedMaterial, package.rend.sharedMaterial);
-            var data = package.GetComponent<PopsicleData>();
-            Assert.Equal(i + 1, data.SourceCount);
-            Assert.Equal(fruits[i], data.Fruits);
-            Assert.Equal("stick", package.popsicle.transform.Find("mould/StickParent").GetChild(0).name);
+            Assert.Equal(1, package.popsicle.transform.Find("mould/StickParent").childCount);
         }
     }
 
@@ -147,20 +152,16 @@ public class PackagingTests : EngineTest {
     public void SkipPacksEveryPopsicleAtOnce() {
         StartPackaging();
         var molds = stage.molds;
+        var contents = molds.Select(Contents).ToArray();
         Engine.Run(1);
         PFG.Ins.Skip();
         Engine.Step();
 
         Assert.Same(next, PFG.Ins.CurrentStage);
-        Assert.Equal(3, next.packages.Length);
+        Assert.Equal(contents, next.packages.Select(Contents));
+        Assert.All(molds, m => Assert.True(m == null));
         var materials = stage.popSelect.packages.Select(p => p.GetComponent<PopCoverStage1>().rend.sharedMaterial);
-        for (int i = 0; i < 3; i++) {
-            Assert.True(molds[i] == null);
-            var package = next.packages[i].GetComponent<PopCoverStage2>();
-            Assert.Contains(package.rend.sharedMaterial, materials);
-            Assert.Equal(i + 1, package.GetComponent<PopsicleData>().SourceCount);
-            Assert.Equal(fruits[i], package.GetComponent<PopsicleData>().Fruits);
-        }
+        Assert.All(next.packages, p => Assert.Contains(p.GetComponent<PopCoverStage2>().rend.sharedMaterial, materials));
         AssertNoExceptions();
     }
 }
