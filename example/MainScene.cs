@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DraveTia;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -33,6 +34,7 @@ public static class MainScene {
         Canvas = Scenery.Root("Canvas");
         Canvas.AddComponent<RectTransform>();
         Canvas.AddComponent<Canvas>();
+        Scenery.Root("EventSystem").AddComponent<EventSystem>();
 
         var main = Scenery.Cam("Main Camera", Scenery.Root("MainCamera"), new Vector3(0, 2, -10), Vector3.zero);
         main.gameObject.tag = "MainCamera";

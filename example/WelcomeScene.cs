@@ -2,6 +2,7 @@ using DraveTia;
 using Talmenix.AD.Appodeal;
 using Talmenix.Framework.YouTuBeTV;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -73,6 +74,7 @@ public static class WelcomeScene {
         welcome.WelcomeBusCanvas = MainScene.Ui("内景UI", canvas, new Vector2(640, 360), new Vector2(10, 10));
         welcome.ParentCenter = MainScene.Ui("家长中心", canvas, new Vector2(60, 660), new Vector2(80, 80));
         welcome.EventSystemP = Scenery.Root("EventSystem");
+        welcome.EventSystemP.AddComponent<EventSystem>();
 
         var play = MainScene.Ui("开始按钮", canvas, new Vector2(640, 150), new Vector2(100, 60));
         play.AddComponent<Image>();

@@ -4,6 +4,7 @@ using System.Linq;
 using DraveTia;
 using MonitorComponents;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using uTools;
 using Xunit;
@@ -66,6 +67,7 @@ public class HelperTests : EngineTest {
         var canvas = Scenery.Root("Canvas");
         canvas.AddComponent<RectTransform>();
         canvas.AddComponent<Canvas>();
+        canvas.AddComponent<EventSystem>();
         var handle = MainScene.Ui("handle", canvas, new Vector2(400, 300), new Vector2(100, 100));
         handle.AddComponent<Image>();
         handle.AddComponent<uDragObject>();

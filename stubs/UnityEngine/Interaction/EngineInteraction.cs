@@ -90,7 +90,7 @@ namespace UnityEngine
             e.delta = pos - lastMouse;
             lastMouse = pos;
             e.position = pos;
-            if (!down && !held && !up) return;
+            if (!down && !held && !up || !SceneComponents<EventSystem>().Exists(s => s.enabled)) return;
             GameObject over = RaycastPointer(pos);
             e.pointerEnter = over;
             e.pointerCurrentRaycast = new RaycastResult { gameObject = over };

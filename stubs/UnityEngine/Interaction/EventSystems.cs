@@ -9,6 +9,9 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
+    // The scene object that lets pointer handlers run; without an enabled one, none do.
+    public class EventSystem : UIBehaviour { }
+
     public struct RaycastResult
     {
         public GameObject gameObject { get; set; }
