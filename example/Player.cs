@@ -41,7 +41,7 @@ public static class Player {
     /// <summary>
     /// Runs frames until nothing has been logged for a few seconds of game time.
     /// </summary>
-    public static void RunUntilIdle(float quietSeconds = 5, float maxSeconds = 600) {
+    public static void RunUntilIdle(float quietSeconds = 10, float maxSeconds = 600) {
         int count = Engine.Log.Count;
         float quiet = 0;
         for (float t = 0; t < maxSeconds && quiet < quietSeconds; t += Time.unscaledDeltaTime) {
