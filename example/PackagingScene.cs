@@ -143,7 +143,8 @@ public static class PackagingScene {
         machine.sealFx = fx.AddComponent<SmartGameEffect>();
         machine.stage2Pf = Scenery.Prefab(() => {
             var done = Scenery.Box("封好的包装", null, Vector3.zero, new Vector3(0.5f, 0.1f, 0.8f));
-            done.AddComponent<PopCoverStage2>().rend = Props.Renderer(Scenery.Obj("袋子", done), "bag");
+            // The bag is the root itself: Selling reads its renderer and takes the popsicle group as child 0.
+            done.AddComponent<PopCoverStage2>().rend = Props.Renderer(done, "bag");
             return done;
         });
         return machine;
