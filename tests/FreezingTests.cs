@@ -67,7 +67,7 @@ public class FreezingTests : EngineTest {
         Engine.RunUntil(() => pfg.CurrentStage == freezing);
         freezer = freezing.freezer;
         plate = freezing.dragDrop.targetPlate;
-        moulds = sticks.moulds;
+        moulds = freezing.molds;
     }
 
     static void Run(string[] lines) {
