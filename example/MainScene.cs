@@ -79,6 +79,8 @@ public static class MainScene {
         var stages = new List<PFStage> {
             OpeningScene.Build(),
             MixingScene.Build(),
+            CutFruitScene.Build(),
+            StickScene.Build(),
             FreezingScene.Build(),
             PackagingScene.Build(),
             SellingScene.Build()

@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Turns lines of text into what a player's finger and the engine's animations would do:
-///   tap NAME | press NAME | release | drag NAME TARGET | hold NAME SECONDS | spin NAME DEGREES
+///   tap NAME | press NAME | release | drag NAME TARGET [SECONDS] | hold NAME SECONDS | spin NAME DEGREES
 ///   key KEYCODE | anim NAME STATE | event NAME FUNCTION [ARG] | wait SECONDS | # comment
 /// NAME is an active object's name or the end of its path (a/b/c).
 /// </summary>
@@ -19,7 +19,13 @@ public static class Player {
             case "tap": Engine.Tap(Find(w[1])); break;
             case "press": Engine.Press(Find(w[1])); break;
             case "release": Engine.Release(); break;
-            case "drag": Engine.DragTo(Find(w[1]), Find(w[2])); break;
+            case "drag":
+                if (w.Length > 3) {
+                    DragAndHold(Find(w[1]), Find(w[2]), Number(w[3]));
+                } else {
+                    Engine.DragTo(Find(w[1]), Find(w[2]));
+                }
+                break;
             case "hold":
                 Engine.Press(Find(w[1]));
                 Engine.Run(Number(w[2]));
@@ -65,6 +71,18 @@ public static class Player {
 
     static string Path(Transform t) {
         return t.parent == null ? "/" + t.name : Path(t.parent) + "/" + t.name;
+    }
+
+    // A drag that keeps the finger down on the target for some seconds before it lifts.
+    static void DragAndHold(GameObject from, GameObject to, float seconds) {
+        Vector2 start = Engine.ScreenPointOf(from), end = Engine.ScreenPointOf(to);
+        Engine.Press(from);
+        for (int i = 1; i <= 10; i++) {
+            Engine.SetMouse(Vector2.Lerp(start, end, i / 10f));
+            Engine.Step();
+        }
+        Engine.Run(seconds);
+        Engine.Release();
     }
 
     // A finger circling the object's centre, clockwise on screen, ten degrees a frame.

@@ -7,8 +7,10 @@ using UnityEngine;
 ///     [0] body               renderer with a "Mould" material; Freezing's collider comes from it
 ///         [0] 雪糕           the ice body; [0] 冰冻 the frost, hidden until Freezing
 ///         [1] mould          [0] StickParent (the stick becomes its child 0), [1] StickPos,
-///                            [2..4] ice layers (child 0 liquid model, child 1 finished model)
+///                            [2..4] ice layers (child 0 liquid model, child 1 finished model),
+///                            empty (y scale 0) and, but the first, off until poured
 ///     [1] FruitParent        the fruit pieces put into the mould
+///     [2] effect             shown when the mould is full
 /// Packaging regroups body's children and FruitParent; Selling takes the stick from StickParent.
 /// </summary>
 public static class Props {
@@ -24,16 +26,24 @@ public static class Props {
             Renderer(frost, "冰冻");
             frost.SetActive(false);
             var inner = Scenery.Obj("mould", body);
-            Scenery.Obj("StickParent", inner, new Vector3(0, 0.6f, 0));
-            Scenery.Obj("StickPos", inner, new Vector3(0, 0.6f, 0));
+            var data = mould.AddComponent<Mould>();
+            data.StickParent = Scenery.Obj("StickParent", inner, new Vector3(0, 0.6f, 0)).transform;
+            data.StickPos = Scenery.Obj("StickPos", inner, new Vector3(0, 0.6f, 0)).transform;
+            data.IceGream = new GameObject[3];
             for (int i = 0; i < 3; i++) {
                 var layer = Scenery.Obj("layer" + i, inner, new Vector3(0, 0.15f * i, 0));
+                layer.transform.localScale = new Vector3(1, 0, 1);
                 var liquid = Scenery.Obj("liquid", layer);
                 Renderer(liquid, "juice");
                 liquid.SetActive(false);
                 Renderer(Scenery.Obj("finished", layer), "ice");
+                layer.SetActive(i == 0);
+                data.IceGream[i] = layer;
             }
-            Scenery.Obj("FruitParent", mould);
+            data.FruitParent = Scenery.Obj("FruitParent", mould);
+            data.FruitPos = new System.Collections.Generic.List<Transform>();
+            data.effect = Scenery.Obj("effect", mould);
+            data.effect.SetActive(false);
             return mould;
         });
     }

@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
@@ -7,6 +8,8 @@ public class CharMiaomiao : MonoBehaviour {
 
     public GameObject plate;
     public GameObject bowlObj;
+    // The end of the conveyor, where she waits for the moulds.
+    public Transform stickPos;
 
     public void SetWalk(bool walking) {
         GetComponent<Animator>().SetBool("walk", walking);
@@ -31,5 +34,23 @@ public class CharMiaomiao : MonoBehaviour {
 
     void HidePlate() {
         plate.SetActive(false);
+    }
+
+    /// <summary>
+    /// Away while the syringes and the cutting go on; she comes back at the end of the conveyor.
+    /// </summary>
+    public void HideAndSetPosToStick() {
+        transform.position = stickPos.position;
+        transform.rotation = stickPos.rotation;
+        gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// The last mould has its stick: she shows and walks along the conveyor for 1.5 s.
+    /// </summary>
+    public void Move() {
+        gameObject.SetActive(true);
+        SetWalk(true);
+        transform.DOMove(transform.position + transform.forward * 1.5f, 1.5f).SetEase(Ease.Linear).OnComplete(() => SetWalk(false));
     }
 }

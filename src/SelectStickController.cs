@@ -76,7 +76,8 @@ public class SelectStickController : Singleton<SelectStickController>
         Debug.Log("显示加棒子ui");
         SoundMaster.Ins.PlayObjectSoundTo("03003");
         ShowUI();
-        // NextStage runs after the UI is shown, ending the stick timer started in Initiate.
+        // NextStage runs after the UI is shown: PFG ends CutFruitStage and starts SelectStickStage,
+        // whose Initiate starts the stick timer.
         GetComponent<SelectStickStage>().NextStage();
     }
     /// <summary>

@@ -35,7 +35,7 @@ public class UiFruitDrag:MonoBehaviour
     /// </summary>
     public void Init()
     {
-        ui = TELTABEX.Ins.ui.belt;
+        ui = PFG.Ins.ui.belt;
         cutFruitController = Singleton<CutFruitController>.Instance;
         StartDrag();
     }
