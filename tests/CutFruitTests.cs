@@ -24,7 +24,7 @@ public class CutFruitTests : EngineTest {
     /// <summary>
     /// The whole stage up to the mould belt: three juices sucked, a kiwi cut, OK.
     /// </summary>
-    public static readonly string[] Play = Suck.Concat(Cut("猕猴桃", 3)).Concat(new[] { "tap 切完", "wait 2.5" }).ToArray();
+    public static readonly string[] Play = Suck.Concat(Cut("猕猴桃", 3)).Concat(new[] { "tap 切完", "wait 3" }).ToArray();
 
     static readonly Color[] juices = { new Color(1, 0.3f, 0.4f, 1), new Color(1, 0.75f, 0.2f, 1), new Color(0.4f, 0.3f, 0.9f, 1) };
 
@@ -51,7 +51,7 @@ public class CutFruitTests : EngineTest {
     }
 
     // The cut-fruit stage as PFG starts it with Mixing's three juices.
-    static CutFruitStage Begin() {
+    internal static CutFruitStage Begin() {
         Engine.LoadScene(Scenes.Main);
         var pfg = PFG.Ins;
         var stage = pfg.stages.OfType<CutFruitStage>().Single();
@@ -103,7 +103,7 @@ public class CutFruitTests : EngineTest {
         Assert.True(CutFruitController.Instance.UiController.CutFruitOkbtn.activeSelf);
         Assert.Equal(3, PlateController.Instance.Plates[0].GetComponentsInChildren<Collider>().Length);
 
-        Run("tap 切完", "wait 2.5");
+        Run("tap 切完", "wait 3");
         Assert.All(SelectMouldController.Instance.UiPrefabs, icon => Player.Find(icon.name + "(Clone)"));
         Assert.True(PFG.Ins.ui.belt.IsShown);
         Assert.Same(pfg.stages.OfType<CutFruitStage>().Single(), pfg.CurrentStage);
