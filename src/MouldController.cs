@@ -148,13 +148,14 @@ public class MouldController : MonoBehaviour {
         handedOver = true;
         Tween ride = null;
         foreach (var mould in mouldList) {
-            mould.transform.DOKill();
-            float x = mould.transform.position.x + conveyorRide;
+            Transform t = mould.transform;
+            t.DOKill();
             if (riding) continue;
+            float x = t.position.x + conveyorRide;
             if (instant) {
-                mould.transform.position = new Vector3(x, mould.transform.position.y, mould.transform.position.z);
+                t.position = new Vector3(x, t.position.y, t.position.z);
             } else {
-                ride = mould.transform.DOMoveX(x, 2).SetEase(Ease.Linear);
+                ride = t.DOMoveX(x, 2).SetEase(Ease.Linear);
             }
         }
         if (ride == null) return;
