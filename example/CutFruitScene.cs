@@ -41,13 +41,24 @@ public static class CutFruitScene {
         Controller.UiController = Ui;
         Controller.FruitUiPrefabs = new GameObject[Fruits.Length];
         for (int i = 0; i < Fruits.Length; i++) {
-            Controller.FruitUiPrefabs[i] = MainScene.BeltIcon(Fruits[i]);
+            Controller.FruitUiPrefabs[i] = FruitIcon(Fruits[i]);
         }
         Transitions.TrayGo = BuildTray(root);
         BuildSyringes(root);
         BuildBoard(root, fruitDrag);
         MouldScene.Build(root);
         return stage;
+    }
+
+    // A free belt icon as MainScene.BeltIcon makes it, but thin: the seventh of the nine icons lies
+    // under the belt's switch, which stays in front of it.
+    static GameObject FruitIcon(string name) {
+        return Scenery.Prefab(() => {
+            var icon = Scenery.Box(name, null, Vector3.zero, new Vector3(1.6f, 1.6f, 0.1f));
+            var tag = Scenery.Obj("price", icon, new Vector3(0.6f, 0.6f, -0.3f)).AddComponent<PriceTag>();
+            tag.buyProp = new PriceTag.BuyProp { Name = "免费", lockIcon = Scenery.Obj("lock", tag.gameObject).transform };
+            return icon;
+        });
     }
 
     static UIController BuildUi() {

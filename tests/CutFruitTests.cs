@@ -158,14 +158,8 @@ public class CutFruitTests : EngineTest {
     public void TheChocolateBreaksIntoItsPiecesWithoutASplit() {
         Begin();
         Run(Suck);
-        // The chocolate is further along the belt: the belt's switch moves it on. The last fruit
-        // shown overlaps the switch but for its left edge, which is tapped.
-        var edge = Player.Find("switch").GetComponent<Collider>().bounds;
-        Engine.SetMouse(PFG.Ins.ui.belt.OriginBelt.uiCamera.WorldToScreenPoint(new Vector3(edge.min.x + 0.1f, edge.center.y, edge.min.z)));
-        Engine.Step();
-        Engine.SetMouseButton(0, true);
-        Engine.Step();
-        Run("release", "wait 1.5");
+        // The chocolate is further along the belt: its switch moves it on.
+        Run("tap switch", "wait 1.5");
         Run(Cut("巧克力", 3).Take(6).ToArray());
         var chocolate = Lines("巧克力");
         Assert.Equal(2, chocolate.Chocolate.Count);
