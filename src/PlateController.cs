@@ -46,8 +46,8 @@ public class PlateController : Singleton<PlateController>, IPointerDownHandler, 
 
     /// <summary>
     /// Dropped on a mould's fruit slots (MouldController.FruitSlots, one child per mould) with a
-    /// slot free, the piece stays in the mould and its fruit is counted in the mould's data; else
-    /// it goes back to its plate.
+    /// slot free, the piece stays in the mould, whose data lists each of its fruits once; else it
+    /// goes back to its plate.
     /// </summary>
     public void OnPointerUp(PointerEventData eventData) {
         if (piece == null) return;
