@@ -29,42 +29,17 @@ public class CutFruitTests : EngineTest {
     static readonly Color[] juices = { new Color(1, 0.3f, 0.4f, 1), new Color(1, 0.75f, 0.2f, 1), new Color(0.4f, 0.3f, 0.9f, 1) };
 
     /// <summary>
-    /// Mixing's place in the rule tests: hands on three juices at once.
-    /// </summary>
-    public class Mixed : PFStage {
-        public override string StageName => "MixingStage";
-        public override object FinalData => juices.Select(c => new FlavorData { color = c, flavorCount = 1 }).ToArray();
-        public override void SetData(object data) { }
-        public override void Initiate() => NextStage();
-        public override void Skip() { }
-    }
-
-    /// <summary>
     /// From the start through Mixing (played) to the start of the cut-fruit stage.
     /// </summary>
-    public static PFG FromStart() {
-        var pfg = LoadMain();
-        Engine.RunUntil(() => pfg.CurrentStage is MixingStage);
-        Run(MixingTests.Play);
+    internal static PFG FromStart() {
+        var pfg = PlayThrough(MixingTests.Play);
         Assert.IsType<CutFruitStage>(pfg.CurrentStage);
         return pfg;
     }
 
     // The cut-fruit stage as PFG starts it with Mixing's three juices.
     internal static CutFruitStage Begin() {
-        Engine.LoadScene(Scenes.Main);
-        var pfg = PFG.Ins;
-        var stage = pfg.stages.OfType<CutFruitStage>().Single();
-        var mixed = Scenery.Obj("Mixed", pfg.gameObject).AddComponent<Mixed>();
-        pfg.stages = pfg.stages.SkipWhile(s => s != stage).Prepend(mixed).ToArray();
-        Engine.RunUntil(() => pfg.CurrentStage == stage);
-        return stage;
-    }
-
-    internal static void Run(params string[] lines) {
-        foreach (var line in lines) {
-            Player.Run(line);
-        }
+        return HandedOver<CutFruitStage>(() => juices.Select(c => new FlavorData { color = c, flavorCount = 1 }).ToArray());
     }
 
     static Transform Fruit => CutFruitController.Instance.GetComponent<UiFruitDrag>().Fruit.transform;
@@ -76,7 +51,7 @@ public class CutFruitTests : EngineTest {
         var pfg = FromStart();
         var juice = ((FlavorData[])pfg.stages.OfType<MixingStage>().Single().FinalData).Select(f => f.color).ToArray();
         var syringes = SyringesManager.Instance;
-        Run(Suck);
+        Perform(Suck);
         for (int i = 0; i < 3; i++) {
             Assert.Equal(juice[i], syringes.cutSyringesList[i].GetComponent<SyringesInput>().color);
             Assert.Equal(juice[i], syringes.cutSyringesList[i].Find("汁液").GetComponent<SkinnedMeshRenderer>().materials[0].color);
@@ -87,10 +62,10 @@ public class CutFruitTests : EngineTest {
 
         var kiwi = Lines("猕猴桃");
         var cut = Cut("猕猴桃", 3);
-        Run(cut.Take(2).ToArray());
+        Perform(cut.Take(2).ToArray());
         for (int i = 1; i <= 3; i++) {
             Assert.True(kiwi.GuideLines[i - 1].activeSelf);
-            Run(cut.Skip(2 * i).Take(2).ToArray());
+            Perform(cut.Skip(2 * i).Take(2).ToArray());
             Assert.Equal(i, kiwi.CutPosIndex);
             if (i < 3) {
                 Assert.Equal(i, CutFruitController.Instance.NewCutFruitParent.Cast<Transform>().Count(t => t.name == "0"));
@@ -98,12 +73,12 @@ public class CutFruitTests : EngineTest {
         }
         // Its pieces are gone, so the next fruit's cuts do not find them.
         Assert.Empty(GameObject.FindGameObjectsWithTag("Fruit"));
-        Run(cut.Last());
+        Perform(cut.Last());
         Assert.Equal(1, CutFruitController.m_CutFruitNumber);
         Assert.True(CutFruitController.Instance.UiController.CutFruitOkbtn.activeSelf);
         Assert.Equal(3, PlateController.Instance.Plates[0].GetComponentsInChildren<Collider>().Length);
 
-        Run("tap 切完", "wait 3");
+        Perform("tap 切完", "wait 3");
         Assert.All(SelectMouldController.Instance.UiPrefabs, icon => Player.Find(icon.name + "(Clone)"));
         Assert.True(PFG.Ins.ui.belt.IsShown);
         Assert.Same(pfg.stages.OfType<CutFruitStage>().Single(), pfg.CurrentStage);
@@ -113,8 +88,8 @@ public class CutFruitTests : EngineTest {
     [Fact]
     public void ASwipeTooShortOrUpwardIsRefused() {
         Begin();
-        Run(Suck);
-        Run(Cut("猕猴桃", 0));
+        Perform(Suck);
+        Perform(Cut("猕猴桃", 0));
         var handle = Player.Find("猕猴桃/线1/刀");
         var from = Engine.ScreenPointOf(handle);
 
@@ -131,8 +106,8 @@ public class CutFruitTests : EngineTest {
     [Fact]
     public void TheBananaIsPeeledInFourStepsBeforeItIsCut() {
         Begin();
-        Run(Suck);
-        Run(Cut("香蕉", 0));
+        Perform(Suck);
+        Perform(Cut("香蕉", 0));
         var banana = Lines("香蕉");
         var peel = banana.PeelLines;
 
@@ -143,29 +118,29 @@ public class CutFruitTests : EngineTest {
         for (int i = 1; i <= 4; i++) {
             Assert.True(peel[i - 1].activeSelf);
             Assert.False(banana.GuideLines[0].activeSelf);
-            Run($"drag 香蕉/剥皮{i}/刀 香蕉/剥皮{i}/终点");
+            Perform($"drag 香蕉/剥皮{i}/刀 香蕉/剥皮{i}/终点");
             Assert.Equal(i, CutFruitController.Instance.bananaIndex);
             Assert.False(Fruit.GetChild(i - 1).gameObject.activeSelf);
         }
         Assert.True(banana.IsBananaSecond);
         Assert.True(banana.GuideLines[0].activeSelf);
 
-        Run(Cut("香蕉", 2).Skip(2).ToArray());
+        Perform(Cut("香蕉", 2).Skip(2).ToArray());
         Assert.Equal(1, CutFruitController.m_CutFruitNumber);
     }
 
     [Fact]
     public void TheChocolateBreaksIntoItsPiecesWithoutASplit() {
         Begin();
-        Run(Suck);
+        Perform(Suck);
         // The chocolate is further along the belt: its switch moves it on.
-        Run("tap switch", "wait 1.5");
-        Run(Cut("巧克力", 3).Take(6).ToArray());
+        Perform("tap switch", "wait 1.5");
+        Perform(Cut("巧克力", 3).Take(6).ToArray());
         var chocolate = Lines("巧克力");
         Assert.Equal(2, chocolate.Chocolate.Count);
 
         // Its third line breaks to the right.
-        Run("drag 巧克力/线3/刀 巧克力/线3/终点", "wait 1");
+        Perform("drag 巧克力/线3/刀 巧克力/线3/终点", "wait 1");
         var bar = Fruit;
         Assert.Equal(new[] { bar.GetChild(0).gameObject, bar.GetChild(1).gameObject, bar.GetChild(2).gameObject }, chocolate.Chocolate);
         Assert.Empty(GameObject.FindGameObjectsWithTag("Fruit"));

@@ -13,68 +13,36 @@ public class FreezingTests : EngineTest {
     };
     public static readonly string[] Play = Crank.Concat(Open).Concat(Drops).ToArray();
 
-    // Stands in for the stick step until StickTests.Play exists: three moulds with their data and
-    // sticks, left at the conveyor's end as MouldController leaves them, handed over at once.
-    public class SticksDone : PFStage {
-        public GameObject[] moulds;
-
-        public override string StageName => "SelectStickStage";
-        public override object FinalData => moulds;
-        public override void SetData(object data) { }
-        public override void Skip() { }
-
-        public override void Initiate() {
-            var conveyor = Scenery.Obj("传送带终点", MainScene.World, new Vector3(-50, 0.8f, 0), new Vector3(0, 90, 0));
-            moulds = new GameObject[3];
-            for (int i = 0; i < 3; i++) {
-                var mould = Instantiate(Props.Mould("模具" + (i + 1)), conveyor.transform);
-                mould.transform.localPosition = new Vector3(0, 0, 1.5f * i);
-                mould.transform.localScale = Vector3.one * 0.8f;
-                mould.AddComponent<PopsicleData>().Fruits.Add("猕猴桃");
-                Scenery.Box("棒子", mould.transform.Find("body/mould/StickParent").gameObject, Vector3.zero, new Vector3(0.1f, 1, 0.1f));
-                moulds[i] = mould;
-            }
-            NextStage();
+    // Three moulds with their data and sticks, left at the conveyor's end as MouldController
+    // leaves them: what the stick step hands over.
+    static GameObject[] Sticked() {
+        var conveyor = Scenery.Obj("传送带终点", MainScene.World, new Vector3(-50, 0.8f, 0), new Vector3(0, 90, 0));
+        var moulds = new GameObject[3];
+        for (int i = 0; i < 3; i++) {
+            var mould = Object.Instantiate(Props.Mould("模具" + (i + 1)), conveyor.transform);
+            mould.transform.localPosition = new Vector3(0, 0, 1.5f * i);
+            mould.transform.localScale = Vector3.one * 0.8f;
+            mould.AddComponent<PopsicleData>().Fruits.Add("猕猴桃");
+            Scenery.Box("棒子", mould.transform.Find("body/mould/StickParent").gameObject, Vector3.zero, new Vector3(0.1f, 1, 0.1f));
+            moulds[i] = mould;
         }
-    }
-
-    // Packaging's place: records what Freezing hands on.
-    public class NextStageProbe : PFStage {
-        public object data;
-
-        public override string StageName => "Packaging";
-        public override object FinalData => null;
-        public override void SetData(object data) => this.data = data;
-        public override void Initiate() { }
-        public override void Skip() { }
+        return moulds;
     }
 
     FreezingStage freezing;
     Freezer freezer;
     FreezerExportPlate plate;
-    NextStageProbe next;
     GameObject[] moulds;
 
-    // Freezing as the stick step hands it over. Once StickTests.Play exists, this becomes LoadMain()
-    // and playing the stages before through their Play lines.
-    void Begin() {
-        Engine.LoadScene(Scenes.Main);
-        var pfg = PFG.Ins;
-        freezing = pfg.stages.OfType<FreezingStage>().First();
-        var sticks = Scenery.Obj("SticksDone", pfg.gameObject).AddComponent<SticksDone>();
-        next = Scenery.Obj("Next", pfg.gameObject).AddComponent<NextStageProbe>();
-        pfg.stages = new PFStage[] { sticks, freezing, next };
-        Engine.RunUntil(() => pfg.CurrentStage == freezing);
+    void Begin(FreezingStage stage) {
+        freezing = stage;
         freezer = freezing.freezer;
         plate = freezing.dragDrop.targetPlate;
         moulds = freezing.molds;
     }
 
-    static void Run(string[] lines) {
-        foreach (var line in lines) {
-            Player.Run(line);
-        }
-    }
+    // Freezing as the stick step hands it over.
+    void Begin() => Begin(HandedOver<FreezingStage>(Sticked));
 
     static void AssertAt(Transform expected, GameObject go) {
         Assert.True((expected.position - go.transform.position).magnitude < 1e-3f, go.name + " at " + go.transform.position);
@@ -82,14 +50,14 @@ public class FreezingTests : EngineTest {
 
     [Fact]
     public void CrankOpenAndPlateEveryPopsicle() {
-        Begin();
-        Run(Crank);
+        Begin((FreezingStage)PlayThrough(MixingTests.Play, CutFruitTests.Play, MouldTests.Play, StickTests.Play).CurrentStage);
+        Perform(Crank);
         Assert.True(freezer.FreezeCompleted);
         Assert.Equal(freezer.targetRotation, freezer.pointer.eulerAngles.z, 3);
         // Reached 1, then fades by 0.02 a second.
         Assert.InRange(freezer.Progress, 0.9f, 1);
 
-        Run(Open);
+        Perform(Open);
         Assert.True(freezer.IsOpen);
         Assert.All(moulds, m => Assert.NotNull(m.transform.Find("冰棒冷气")));
 
@@ -100,17 +68,16 @@ public class FreezingTests : EngineTest {
             Assert.Same(plate.transform, order[i].transform.parent);
             AssertAt(plate.transform.GetChild(i), order[i]);
         }
-        Run(Drops.Skip(3).ToArray());
-        Assert.Same(next, PFG.Ins.CurrentStage);
-        Assert.Equal(order, next.data);
+        Perform(Drops.Skip(3).ToArray());
+        Assert.Equal(order, Stage<PackagingStage>().molds);
         AssertNoExceptions();
     }
 
     [Fact]
     public void DropOffThePlateSendsThePopsicleBackUntouchableUntilHome() {
         Begin();
-        Run(Crank);
-        Run(Open);
+        Perform(Crank);
+        Perform(Open);
         var mould = moulds[0];
         var home = mould.transform.position;
         Engine.Drag(mould, new Vector2(1000, 650));
@@ -135,7 +102,7 @@ public class FreezingTests : EngineTest {
     [Fact]
     public void WithoutCrankingThePointerFallsBack() {
         Begin();
-        Run(new[] { "wait 5", "spin 摇杆 1000" });
+        Perform(new[] { "wait 5", "spin 摇杆 1000" });
         float raised = freezer.Progress, angle = freezer.pointer.eulerAngles.z;
         Assert.True(raised > 0.3f);
         Engine.Run(4);
@@ -151,11 +118,8 @@ public class FreezingTests : EngineTest {
         Begin();
         Engine.Run(1);
         PFG.Ins.Skip();
-        Assert.Same(next, PFG.Ins.CurrentStage);
-        Assert.Equal(moulds, next.data);
+        Assert.Equal(moulds, Stage<PackagingStage>().molds);
         Assert.False(freezing.tour.enabled);
-        // The procedure is over: nothing puts the moulds into the freezer afterwards.
-        Engine.Run(5);
         for (int i = 0; i < 3; i++) {
             Assert.Same(plate.transform, moulds[i].transform.parent);
             AssertAt(plate.transform.GetChild(i), moulds[i]);
@@ -164,6 +128,9 @@ public class FreezingTests : EngineTest {
             Assert.Equal(1, body.GetFloat("_FrostTransparency"));
             Assert.NotNull(moulds[i].transform.Find("冰棒冷气"));
         }
+        // The procedure is over: nothing puts the moulds into the freezer afterwards.
+        Engine.Run(5);
+        Assert.All(moulds, m => Assert.NotSame(freezer.transform, m.transform.parent));
         AssertNoExceptions();
     }
 }

@@ -31,34 +31,11 @@ public class MixingTests : EngineTest {
         .Concat(Bowl("草莓", "芒果")).Concat(Bowl("芒果", "芒果")).Concat(Bowl("芒果", "草莓"))
         .Concat(new[] { "tap OK完成", "wait 1" }).ToArray();
 
-    /// <summary>
-    /// Stands after Mixing in these tests and keeps what PFG hands on to it.
-    /// </summary>
-    sealed class HandOver : PFStage {
-        public object Data;
-        public override string StageName => "next";
-        public override object FinalData => null;
-        public override void SetData(object data) => Data = data;
-        public override void Initiate() { }
-        public override void Skip() { }
-    }
-
-    HandOver next;
-
     // The opening runs out and PFG hands over to Mixing.
-    MixingStage StartMixing() {
+    static MixingStage StartMixing() {
         var pfg = LoadMain();
-        int mixing = System.Array.FindIndex(pfg.stages, s => s is MixingStage);
-        next = Scenery.Obj("next", pfg.gameObject).AddComponent<HandOver>();
-        pfg.stages = pfg.stages.Take(mixing + 1).Append(next).ToArray();
         Engine.RunUntil(() => pfg.CurrentStage is MixingStage);
         return (MixingStage)pfg.CurrentStage;
-    }
-
-    static void Run(params string[] lines) {
-        foreach (var line in lines) {
-            Player.Run(line);
-        }
     }
 
     static void AssertBowl(MixingStage stage, int bowl, int first, int second, int count) {
@@ -70,7 +47,7 @@ public class MixingTests : EngineTest {
     [Fact]
     public void PlayerMixesThreeBowlsIntoFlavorData() {
         var stage = StartMixing();
-        Run(Play);
+        Perform(Play);
 
         Assert.Contains("[Log] 口味选择完毕", Engine.Log);
         Assert.Equal(3, ((FlavorData[])stage.FinalData).Length);
@@ -79,20 +56,20 @@ public class MixingTests : EngineTest {
         AssertBowl(stage, 2, 1, 0, 2);
         Assert.NotEqual(stage.blender.config.GetColor(0, 1), stage.blender.config.GetColor(1, 0));
         Assert.Same(stage.blender.FinalFlavorData, stage.FinalData);
-        Assert.Same(stage.FinalData, next.Data);
+        Assert.Same(stage.FinalData, Stage<CutFruitStage>().FinalData);
         AssertNoExceptions();
     }
 
     [Fact]
     public void LockedFlavorIsRefusedAndShakes() {
         var stage = StartMixing();
-        Run(Import);
+        Perform(Import);
         var lockIcon = Player.Find("巧克力(Clone)").GetComponentInChildren<PriceTag>().buyProp.lockIcon;
 
-        Run("press 巧克力(Clone)");
+        Perform("press 巧克力(Clone)");
         Engine.Step();
         Assert.NotEqual(0f, lockIcon.localEulerAngles.z);
-        Run("release", "wait 1", "drag 巧克力(Clone) 搅拌杯", "wait 3");
+        Perform("release", "wait 1", "drag 巧克力(Clone) 搅拌杯", "wait 3");
 
         Assert.False(PFG.Ins.store.HasProduct("巧克力原汁"));
         Assert.Equal(0, PFG.Ins.store.Money);
@@ -105,9 +82,9 @@ public class MixingTests : EngineTest {
     public void AffordableFlavorIsBought() {
         var stage = StartMixing();
         PFG.Ins.store.ChangeMoney(5);
-        Run(Import);
+        Perform(Import);
 
-        Run("drag 蓝莓(Clone) 搅拌杯", "wait 1");
+        Perform("drag 蓝莓(Clone) 搅拌杯", "wait 1");
 
         Assert.True(PFG.Ins.store.HasProduct("蓝莓原汁"));
         Assert.Equal(2, PFG.Ins.store.Money);
@@ -118,10 +95,10 @@ public class MixingTests : EngineTest {
     [Fact]
     public void OkAfterOneBowlFillsTheRestWithNoFlavour() {
         var stage = StartMixing();
-        Run(Import);
-        Run(Bowl("草莓", "芒果"));
+        Perform(Import);
+        Perform(Bowl("草莓", "芒果"));
 
-        Run("tap OK", "wait 2");
+        Perform("tap OK", "wait 2");
 
         Assert.Contains("[Log] 口味选择完毕", Engine.Log);
         AssertBowl(stage, 0, 0, 1, 2);
@@ -150,7 +127,7 @@ public class MixingTests : EngineTest {
             Assert.Equal(stage.srcCon.fluids[i].fluidEndY, stage.srcCon.fluids[i].fluid.transform.localPosition.y, 3);
         }
         Assert.True(stage.blender.OperationCompleted);
-        Assert.Same(data, next.Data);
+        Assert.Same(data, Stage<CutFruitStage>().FinalData);
         Assert.DoesNotContain("[Log] 原汁导入开始", Engine.Log);
         AssertNoExceptions();
     }

@@ -36,20 +36,20 @@ public class MouldTests : EngineTest {
     public void MouldsArePlacedPouredAndGivenTheirFruit() {
         var pfg = CutFruitTests.FromStart();
         var juice = ((FlavorData[])pfg.CurrentStage.FinalData).Select(f => f.color).ToArray();
-        CutFruitTests.Run(CutFruitTests.Play);
+        Perform(CutFruitTests.Play);
 
-        CutFruitTests.Run(Choose.Take(4).ToArray());
+        Perform(Choose.Take(4).ToArray());
         Assert.False(CutFruitController.Instance.UiController.MouldOkBtn.activeSelf);
-        CutFruitTests.Run(Choose.Skip(4).Take(2).ToArray());
+        Perform(Choose.Skip(4).Take(2).ToArray());
         Assert.True(CutFruitController.Instance.UiController.MouldOkBtn.activeSelf);
         Assert.Equal(3, Moulds.mouldList.Count);
         Assert.All(Moulds.mouldList, m => Assert.Same(SelectMouldController.Instance.MouldUpDownMachine.transform, m.transform.parent));
-        CutFruitTests.Run(Choose.Skip(6).ToArray());
+        Perform(Choose.Skip(6).ToArray());
         Assert.Same(Moulds.mouldList[0], Moulds.operationMouldGo);
 
         var syringes = SyringesManager.Instance;
         for (int i = 0; i < 3; i++) {
-            CutFruitTests.Run(Pour.Skip(2 * i).Take(2).ToArray());
+            Perform(Pour.Skip(2 * i).Take(2).ToArray());
             var mould = Moulds.mouldList[i];
             Assert.Equal(i + 1, syringes.SyringesTurntableCount);
             Assert.InRange(Filled(mould), 0.99f, 1.01f);
@@ -59,7 +59,7 @@ public class MouldTests : EngineTest {
         Assert.Equal(MouldOperatorType.AddFruit, SelectMouldController.Instance.mouldOperatorType);
         Assert.False(SelectMouldController.Instance.IsMouldTurntabling);
 
-        CutFruitTests.Run(Fruit);
+        Perform(Fruit);
         foreach (var mould in Moulds.mouldList.Select(m => m.GetComponent<Mould>())) {
             var piece = mould.FruitParent.transform.GetChild(0);
             Assert.Equal("猕猴桃", piece.name);
@@ -71,7 +71,7 @@ public class MouldTests : EngineTest {
         Assert.Equal(0, SelectMouldController.m_mouldAddFruitCount);
         Assert.True(CutFruitController.Instance.UiController.FruitToMouldOkbtn.activeSelf);
 
-        CutFruitTests.Run("tap 放好果肉", "wait 1");
+        Perform("tap 放好果肉", "wait 1");
         Assert.Equal(MouldOperatorType.AddStick, SelectMouldController.Instance.mouldOperatorType);
         AssertNoExceptions();
     }
@@ -79,20 +79,20 @@ public class MouldTests : EngineTest {
     [Fact]
     public void AMouldDroppedWhileTheTurntableTurnsIsRefused() {
         CutFruitTests.Begin();
-        CutFruitTests.Run(CutFruitTests.Play);
-        CutFruitTests.Run("drag 模具1图标(Clone) mouldCollider", "drag 模具2图标(Clone) mouldCollider");
+        Perform(CutFruitTests.Play);
+        Perform("drag 模具1图标(Clone) mouldCollider", "drag 模具2图标(Clone) mouldCollider");
         Assert.Single(Moulds.mouldList);
         Assert.Equal(1, SelectMouldController.m_SelectMouldNumber);
 
-        CutFruitTests.Run("wait 0.5", "drag 模具2图标(Clone) mouldCollider");
+        Perform("wait 0.5", "drag 模具2图标(Clone) mouldCollider");
         Assert.Equal(2, Moulds.mouldList.Count);
     }
 
     [Fact]
     public void TheFailedPathAfterThreeEmptySyringesTopsTheMouldsUp() {
         CutFruitTests.Begin();
-        CutFruitTests.Run(CutFruitTests.Play);
-        CutFruitTests.Run(Choose);
+        Perform(CutFruitTests.Play);
+        Perform(Choose);
 
         // Each syringe let go with no juice left over no mould: it drains and lifts away.
         var syringes = SyringesManager.Instance;

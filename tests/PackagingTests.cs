@@ -19,30 +19,6 @@ public class PackagingTests : EngineTest {
 
     static readonly string[][] fruits = { new[] { "猕猴桃" }, new string[0], new[] { "苹果", "香蕉" } };
 
-    /// <summary>
-    /// Stands in for Freezing: hands over the frozen moulds at once.
-    /// </summary>
-    class FrozenPopsicles : PFStage {
-        public GameObject[] molds;
-        public override string StageName => "freezing";
-        public override object FinalData => molds;
-        public override void SetData(object data) { }
-        public override void Initiate() { NextStage(); }
-        public override void Skip() { }
-    }
-
-    /// <summary>
-    /// Stands in for Selling: keeps what PFG hands it.
-    /// </summary>
-    class Received : PFStage {
-        public GameObject[] packages;
-        public override string StageName => "Selling";
-        public override object FinalData => null;
-        public override void SetData(object data) { packages = (GameObject[])data; }
-        public override void Initiate() { }
-        public override void Skip() { }
-    }
-
     // Moulds as Freezing leaves them on its export plate: a stick in StickParent, the frost on,
     // PopsicleData filled, one box collider on the root.
     static GameObject[] Moulds() {
@@ -63,22 +39,13 @@ public class PackagingTests : EngineTest {
         return molds;
     }
 
-    Received next;
     PackagingStage stage;
 
-    // From the start until PFG hands Freezing's popsicles to Packaging, with a stand-in after it
-    // for Selling. (Once FreezingTests.Play exists, the earlier stages are played here instead of
-    // handing over made-up moulds; the tests compare against whatever moulds arrive.)
-    void StartPackaging() {
-        var pfg = LoadMain();
-        stage = pfg.stages.OfType<PackagingStage>().Single();
-        var freezing = Scenery.Obj("freezing", pfg.gameObject).AddComponent<FrozenPopsicles>();
-        freezing.molds = Moulds();
-        next = Scenery.Obj("selling", pfg.gameObject).AddComponent<Received>();
-        pfg.stages = new PFStage[] { pfg.CurrentStage, freezing, stage, next };
-        pfg.Skip();
-        Assert.Same(stage, PFG.Ins.CurrentStage);
-    }
+    // Packaging as PFG starts it with the popsicles Freezing hands over.
+    void StartPackaging() => stage = HandedOver<PackagingStage>(Moulds);
+
+    // What PFG hands on to Selling.
+    static GameObject[] Packages() => (GameObject[])Scenery.Get(Stage<SellingStage>(), "popsicles");
 
     static string Contents(GameObject go) {
         var data = go.GetComponent<PopsicleData>();
@@ -87,16 +54,17 @@ public class PackagingTests : EngineTest {
 
     [Fact]
     public void EachRoundPacksOnePopsicleIntoTheChosenPackage() {
-        StartPackaging();
+        PlayThrough(MixingTests.Play, CutFruitTests.Play, MouldTests.Play, StickTests.Play, FreezingTests.Play);
+        stage = Stage<PackagingStage>();
+        Assert.Same(stage, PFG.Ins.CurrentStage);
         var contents = stage.molds.Select(Contents).ToArray();
-        foreach (var line in Play) {
-            Player.Run(line);
-        }
+        Perform(Play);
         AssertNoExceptions();
-        Assert.Same(next, PFG.Ins.CurrentStage);
-        Assert.Equal(contents, next.packages.Select(Contents));
-        for (int i = 0; i < next.packages.Length; i++) {
-            var package = next.packages[i].GetComponent<PopCoverStage2>();
+        Assert.IsType<SellingStage>(PFG.Ins.CurrentStage);
+        var packages = Packages();
+        Assert.Equal(contents, packages.Select(Contents));
+        for (int i = 0; i < packages.Length; i++) {
+            var package = packages[i].GetComponent<PopCoverStage2>();
             var cover = stage.popSelect.packages[i + 1].GetComponent<PopCoverStage1>();
             Assert.Same(cover.rend.sharedMaterial, package.rend.sharedMaterial);
             Assert.Equal(1, package.popsicle.transform.Find("mould/StickParent").childCount);
@@ -106,9 +74,7 @@ public class PackagingTests : EngineTest {
     [Fact]
     public void DropOffThePackagePutsThePopsicleBack() {
         StartPackaging();
-        foreach (var line in new[] { "wait 7", "tap 包装选项1(Clone)", "wait 1.5" }) {
-            Player.Run(line);
-        }
+        Perform("wait 7", "tap 包装选项1(Clone)", "wait 1.5");
         var mould = Player.Find("body/雪糕").transform.parent.parent;
         var origin = mould.position;
         Player.Run("drag body/雪糕 桌面");
@@ -157,11 +123,11 @@ public class PackagingTests : EngineTest {
         PFG.Ins.Skip();
         Engine.Step();
 
-        Assert.Same(next, PFG.Ins.CurrentStage);
-        Assert.Equal(contents, next.packages.Select(Contents));
+        Assert.IsType<SellingStage>(PFG.Ins.CurrentStage);
+        Assert.Equal(contents, Packages().Select(Contents));
         Assert.All(molds, m => Assert.True(m == null));
         var materials = stage.popSelect.packages.Select(p => p.GetComponent<PopCoverStage1>().rend.sharedMaterial);
-        Assert.All(next.packages, p => Assert.Contains(p.GetComponent<PopCoverStage2>().rend.sharedMaterial, materials));
+        Assert.All(Packages(), p => Assert.Contains(p.GetComponent<PopCoverStage2>().rend.sharedMaterial, materials));
         AssertNoExceptions();
     }
 }

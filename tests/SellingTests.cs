@@ -23,9 +23,10 @@ public class SellingTests : EngineTest {
         }.Concat(Enumerable.Repeat("drag 硬币区 投币口", coins));
     }
 
-    // Miaomiao stocks the fridge; three sales (2+2, 1+2 and 1+1 coins for the popsicles below);
-    // the fourth customer finds nothing left and goes back to idle after the sad reaction.
-    public static readonly string[] Play = Sale(13, 4).Concat(Sale(4, 3)).Concat(Sale(4, 2))
+    // Miaomiao stocks the fridge; three sales of the played popsicles (one juice and a kiwi each:
+    // 1+1 coins); the fourth customer finds nothing left and goes back to idle after the sad
+    // reaction.
+    public static readonly string[] Play = Sale(13, 2).Concat(Sale(4, 2)).Concat(Sale(4, 2))
         .Concat(new[] { "wait 4", $"anim {Customer} daiji" }).ToArray();
 
     // What the popsicles are made of, in the order Packaging hands them over.
@@ -33,40 +34,29 @@ public class SellingTests : EngineTest {
         (2, new[] { "猕猴桃", "香蕉" }), (1, new[] { "生姜", "辣椒" }), (1, new[] { "洋葱" })
     };
 
-    // Test-only stand-in for Packaging's hand-over: one sealed package per popsicle, made as
-    // PackagingStage.Skip makes them (a stage-one shell packs the mould, the stage-two package
-    // forms from it). The stage-two prefab carries its renderer on the root and has no children,
-    // so the popsicle group is child 0, as PopsicleTransform reads it.
-    public class PackagedStage : PFStage {
-        GameObject[] packages;
-        public override string StageName => "Packaged";
-        public override object FinalData => packages;
-        public override void SetData(object data) { }
-        public override void Skip() { }
-
-        public override void Initiate() {
-            var mouldPf = Props.Mould("模具");
-            var stage2Pf = Scenery.Prefab(() => {
-                var done = Scenery.Box("封好的包装", null, Vector3.zero, new Vector3(0.5f, 0.1f, 0.8f));
-                done.AddComponent<PopCoverStage2>().rend = Props.Renderer(done, "bag");
-                return done;
-            });
-            packages = pops.Select(p => {
-                var mould = Instantiate(mouldPf);
-                var data = mould.AddComponent<PopsicleData>();
-                data.SourceCount = p.sources;
-                data.Fruits.AddRange(p.fruits);
-                Scenery.Obj("棒子", mould.transform.Find("body/mould/StickParent").gameObject);
-                var stage1 = new GameObject("包装袋").AddComponent<PopCoverStage1>();
-                stage1.popsicleScale = 0.25f;
-                stage1.rend = Props.Renderer(stage1.gameObject, "bag");
-                stage1.InstantPack(mould, Vector3.zero);
-                var package = Instantiate(stage2Pf);
-                package.GetComponent<PopCoverStage2>().Form(stage1);
-                return package;
-            }).ToArray();
-            NextStage();
-        }
+    // Packaging's hand-over: one sealed package per popsicle, made as PackagingStage.Skip makes
+    // them (a stage-one shell packs the mould, the stage-two package forms from it).
+    static GameObject[] Packaged() {
+        var mouldPf = Props.Mould("模具");
+        var stage2Pf = Scenery.Prefab(() => {
+            var done = Scenery.Box("封好的包装", null, Vector3.zero, new Vector3(0.5f, 0.1f, 0.8f));
+            done.AddComponent<PopCoverStage2>().rend = Props.Renderer(done, "bag");
+            return done;
+        });
+        return pops.Select(p => {
+            var mould = Object.Instantiate(mouldPf);
+            var data = mould.AddComponent<PopsicleData>();
+            data.SourceCount = p.sources;
+            data.Fruits.AddRange(p.fruits);
+            Scenery.Obj("棒子", mould.transform.Find("body/mould/StickParent").gameObject);
+            var stage1 = new GameObject("包装袋").AddComponent<PopCoverStage1>();
+            stage1.popsicleScale = 0.25f;
+            stage1.rend = Props.Renderer(stage1.gameObject, "bag");
+            stage1.InstantPack(mould, Vector3.zero);
+            var package = Object.Instantiate(stage2Pf);
+            package.GetComponent<PopCoverStage2>().Form(stage1);
+            return package;
+        }).ToArray();
     }
 
     // Records each payment as the till receives it; watched through a scene object, so the
@@ -82,41 +72,28 @@ public class SellingTests : EngineTest {
         }
     }
 
-    // Selling as PFG hands it over from Packaging. When PackagingTests.Play exists, this plays
-    // the stages before instead (LoadMain, then their Play lines).
-    static SellingStage StartSelling() {
-        Engine.LoadScene(Scenes.Main);
-        var selling = PFG.Ins.stages.OfType<SellingStage>().Single();
-        var packaged = Scenery.Obj("Packaged", PFG.Ins.gameObject).AddComponent<PackagedStage>();
-        PFG.Ins.stages = new PFStage[] { packaged, selling };
-        Engine.RunUntil(() => PFG.Ins.CurrentStage == selling);
-        return selling;
-    }
+    static SellingStage StartSelling() => HandedOver<SellingStage>(Packaged);
 
-    static void Run(IEnumerable<string> lines) {
-        foreach (var line in lines) {
-            Player.Run(line);
-        }
+    static PayRecorder Record(SellingStage selling) {
+        var recorder = new GameObject("recorder").AddComponent<PayRecorder>();
+        recorder.till = selling.casher;
+        GNotify.GAME.Watch("sell_pay", recorder.OnPay);
+        return recorder;
     }
 
     [Fact]
     public void EachCustomerEatsOnePopsicleAndPaysForItThenTheShopCloses() {
-        var selling = StartSelling();
-        var pfg = PFG.Ins;
-        var recorder = new GameObject("recorder").AddComponent<PayRecorder>();
-        recorder.till = selling.casher;
-        GNotify.GAME.Watch("sell_pay", recorder.OnPay);
+        var pfg = PlayThrough(MixingTests.Play, CutFruitTests.Play, MouldTests.Play, StickTests.Play, FreezingTests.Play, PackagingTests.Play);
+        var selling = Assert.IsType<SellingStage>(pfg.CurrentStage);
+        var recorder = Record(selling);
 
-        Run(Play.Take(Play.Length - 1));
+        Perform(Play.Take(Play.Length - 1));
         var p = recorder.paid;
         Assert.Equal(3, p.Select(x => x.buyer).Distinct().Count());
-        Assert.Equal(new[] { "猕猴桃,香蕉", "生姜,辣椒", "洋葱" }, p.Select(x => x.fruits));
-        Assert.InRange(p[0].reaction, 0, 2);
-        Assert.Equal(3, p[1].reaction);
-        Assert.Equal(-1, p[2].reaction);
-        Assert.Equal(new[] { 4, 3, 2 }, p.Select(x => x.coins));
-        Assert.Equal(9, pfg.store.Money);
-        Assert.Equal("9", ((UnityEngine.UI.Text)Scenery.Get(pfg.ui.money, "textfield")).text);
+        Assert.Equal(new[] { "猕猴桃", "猕猴桃", "猕猴桃" }, p.Select(x => x.fruits));
+        Assert.Equal(new[] { 2, 2, 2 }, p.Select(x => x.coins));
+        Assert.Equal(6, pfg.store.Money);
+        Assert.Equal("6", ((UnityEngine.UI.Text)Scenery.Get(pfg.ui.money, "textfield")).text);
         var last = selling.charMgr.CurrentBuyer;
         Assert.DoesNotContain(last, p.Select(x => x.buyer));
         Assert.True(last.GetComponent<Animator>().GetBool("sad"));
@@ -126,8 +103,20 @@ public class SellingTests : EngineTest {
         Assert.True(Engine.RunUntil(() => selling.sign.transform.position == selling.sign.targetPosition.position, 3));
         Assert.True(Engine.RunUntil(() => PFG.Ins != null && PFG.Ins != pfg && PFG.Ins.CurrentStage != null, 5));
         Assert.Equal("Opening", PFG.Ins.CurrentStage.StageName);
-        Assert.Equal(9, PFG.Ins.store.Money);
+        Assert.Equal(6, PFG.Ins.store.Money);
         AssertNoExceptions();
+    }
+
+    [Fact]
+    public void CustomersReactToTheirFruitsAndPayForJuicesAndFruits() {
+        var recorder = Record(StartSelling());
+        Perform(Sale(13, 4).Concat(Sale(4, 3)).Concat(Sale(4, 2)));
+        var p = recorder.paid;
+        Assert.Equal(new[] { "猕猴桃,香蕉", "生姜,辣椒", "洋葱" }, p.Select(x => x.fruits));
+        Assert.InRange(p[0].reaction, 0, 2);
+        Assert.Equal(3, p[1].reaction);
+        Assert.Equal(-1, p[2].reaction);
+        Assert.Equal(new[] { 4, 3, 2 }, p.Select(x => x.coins));
     }
 
     [Fact]
@@ -142,7 +131,7 @@ public class SellingTests : EngineTest {
         Assert.False(pop.GetComponent<Collider>().enabled);
         Engine.SetMouse(Engine.ScreenPointOf(Player.Find("柜台")));
         Engine.Step();
-        Run(new[] { "release", "wait 1" });
+        Perform(new[] { "release", "wait 1" });
 
         Assert.True(origin == pop.transform.position);
         Assert.True(pop.GetComponent<Collider>().enabled);
@@ -155,18 +144,18 @@ public class SellingTests : EngineTest {
     [Fact]
     public void ACoinDroppedOffTheTillReturnsToTheDesk() {
         var selling = StartSelling();
-        Run(Play.TakeWhile(l => !l.StartsWith("drag 硬币区")));
+        Perform(Play.TakeWhile(l => !l.StartsWith("drag 硬币区")));
         var till = selling.casher;
         var coins = (GameObject[])Scenery.Get(till, "coins");
         var places = coins.Select(c => c.transform.position).ToArray();
 
-        Run(new[] { "drag 硬币区 柜台", "wait 1" });
+        Perform(new[] { "drag 硬币区 柜台", "wait 1" });
         Assert.All(coins, c => Assert.Contains(places, v => v == c.transform.position));
         Assert.Equal(4, coins.Count(c => c != null));
         Assert.Equal("0", till.lcd.text);
         Assert.Equal(0, PFG.Ins.store.Money);
 
-        Run(new[] { "drag 硬币区 投币口", "wait 1" });
+        Perform(new[] { "drag 硬币区 投币口", "wait 1" });
         Assert.Equal("1", till.lcd.text);
         Assert.Equal(3, coins.Count(c => c != null));
         AssertNoExceptions();

@@ -24,11 +24,11 @@ public class StickTests : EngineTest {
     [Fact]
     public void EachMouldGetsItsStickAndTheLastSwipeHandsTheMouldsToFreezing() {
         var pfg = CutFruitTests.FromStart();
-        CutFruitTests.Run(CutFruitTests.Play);
-        CutFruitTests.Run(MouldTests.Play);
+        Perform(CutFruitTests.Play);
+        Perform(MouldTests.Play);
         Assert.IsType<CutFruitStage>(pfg.CurrentStage);
 
-        CutFruitTests.Run(Play.Take(1).ToArray());
+        Perform(Play.Take(1).ToArray());
         var stage = Assert.IsType<SelectStickStage>(pfg.CurrentStage);
         var moulds = Moulds.mouldList.ToArray();
         Assert.Equal(moulds, stage.FinalData);
@@ -36,18 +36,18 @@ public class StickTests : EngineTest {
 
         string[] sticks = { "木棒", "彩棒", "糖棒" };
         for (int i = 0; i < 3; i++) {
-            CutFruitTests.Run(Play.Skip(1 + 4 * i).Take(2).ToArray());
+            Perform(Play.Skip(1 + 4 * i).Take(2).ToArray());
             Assert.Equal(sticks[i] + "(Clone)", StickOf(moulds[i]).name);
             Assert.Equal(i + 1, SelectStickController.m_StickCount);
-            CutFruitTests.Run(Play.Skip(3 + 4 * i).Take(2).ToArray());
+            Perform(Play.Skip(3 + 4 * i).Take(2).ToArray());
         }
         Assert.True(CutFruitController.Instance.UiController.StickOkbtn.activeSelf);
-        CutFruitTests.Run(Play.Last());
+        Perform(Play.Last());
         var freezing = Assert.IsType<FreezingStage>(pfg.CurrentStage);
         Assert.Equal(moulds, freezing.molds);
 
         // The stick OK leads to the same hand-over, which has been made already.
-        CutFruitTests.Run("tap 插好棒子", "wait 4");
+        Perform("tap 插好棒子", "wait 4");
         Assert.Same(freezing, pfg.CurrentStage);
         Assert.Single(Engine.Log, "[Log] stage: freezing");
         AssertNoExceptions();
@@ -56,9 +56,9 @@ public class StickTests : EngineTest {
     [Fact]
     public void SkipPutsTheSticksOnAndMovesOnOnce() {
         CutFruitTests.Begin();
-        CutFruitTests.Run(CutFruitTests.Play);
-        CutFruitTests.Run(MouldTests.Play);
-        CutFruitTests.Run(Play.Take(3).ToArray());
+        Perform(CutFruitTests.Play);
+        Perform(MouldTests.Play);
+        Perform(Play.Take(3).ToArray());
         var moulds = Moulds.mouldList.ToArray();
 
         PFG.Ins.Skip();
