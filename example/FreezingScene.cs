@@ -28,13 +28,13 @@ public static class FreezingScene {
         tour.enabled = false;
         tour.freezer = stage.freezer;
         tour.spinReminderRange = new Vector2(5, 8);
-        tour.spinInd = Off(Scenery.Obj("旋转提示", station, new Vector3(2.1f, 2.4f, 1))).AddComponent<SpiningIndicator>();
+        tour.spinInd = Scenery.Off(Scenery.Obj("旋转提示", station, new Vector3(2.1f, 2.4f, 1))).AddComponent<SpiningIndicator>();
         tour.spinInd.rotateSpd = 180;
         tour.spinInd.spiningDuration = 2;
         tour.spinInd.tourVoiceId = "04001";
         // The flashing hint where the door swings to (the handle shows at the screen's left); the door
         // is dragged towards it.
-        tour.openInd = Off(MainScene.Ui("开门提示", MainScene.Canvas, new Vector2(140, 360), new Vector2(120, 120)));
+        tour.openInd = Scenery.Off(MainScene.Ui("开门提示", MainScene.Canvas, new Vector2(140, 360), new Vector2(120, 120)));
         tour.openInd.AddComponent<CanvasGroup>();
         tour.openInd.AddComponent<FreezerOpenTour>().flashSpd = 4;
         stage.tour = tour;
@@ -58,25 +58,25 @@ public static class FreezingScene {
         freezer.pointer = Scenery.Obj("指针", go, new Vector3(-1.6f, 2.4f, 0.8f)).transform;
         freezer.frostRends = new Renderer[] { Props.Renderer(Scenery.Obj("门霜", go, new Vector3(0, 1, 0.8f)), "冰霜") };
         freezer.innerWall = Props.Renderer(Scenery.Obj("内壁", go, new Vector3(0, 1, -0.6f)), "内壁");
-        freezer.freezeFx = Off(Scenery.Obj("冷气", go, new Vector3(0, 2, 0.8f))).AddComponent<SmartGameEffect>();
+        freezer.freezeFx = Scenery.Off(Scenery.Obj("冷气", go, new Vector3(0, 2, 0.8f))).AddComponent<SmartGameEffect>();
         Scenery.Obj("particles", freezer.freezeFx.gameObject).AddComponent<ParticleSystem>();
-        freezer.openFx = Off(Scenery.Obj("开门特效", go, new Vector3(0, 1, 1)));
-        freezer.doneFx = Off(Scenery.Obj("完成特效", go, new Vector3(-1.6f, 2.4f, 1)));
-        freezer.tempRaiseFx = Off(Scenery.Obj("升温", go, new Vector3(-1.6f, 2.8f, 1)));
-        freezer.tempDropFx = Off(Scenery.Obj("降温", go, new Vector3(-1.6f, 2, 1)));
+        freezer.openFx = Scenery.Off(Scenery.Obj("开门特效", go, new Vector3(0, 1, 1)));
+        freezer.doneFx = Scenery.Off(Scenery.Obj("完成特效", go, new Vector3(-1.6f, 2.4f, 1)));
+        freezer.tempRaiseFx = Scenery.Off(Scenery.Obj("升温", go, new Vector3(-1.6f, 2.8f, 1)));
+        freezer.tempDropFx = Scenery.Off(Scenery.Obj("降温", go, new Vector3(-1.6f, 2, 1)));
         freezer.coldFxPf = Scenery.Prefab(() => {
             var fx = new GameObject("冰棒冷气");
             fx.AddComponent<ParticleSystem>();
             return fx;
         });
-        freezer.spinAudio = Audio(crank, "spin", false);
-        freezer.runAudio = Audio(go, "run", true);
+        freezer.spinAudio = Scenery.Audio(crank, "spin", false);
+        freezer.runAudio = Scenery.Audio(go, "run", true);
         return freezer;
     }
 
     // Starts below the freezer, hidden; the stage shows it and moves it in front.
     static FreezerExportPlate BuildPlate(GameObject station) {
-        var go = Off(Scenery.Box("出口托盘", station, new Vector3(0, -3, 2.5f), new Vector3(4, 0.2f, 1.4f)));
+        var go = Scenery.Off(Scenery.Box("出口托盘", station, new Vector3(0, -3, 2.5f), new Vector3(4, 0.2f, 1.4f)));
         go.layer = 1;
         Slots(go, 0.6f);
         return go.AddComponent<FreezerExportPlate>();
@@ -87,18 +87,6 @@ public static class FreezingScene {
         for (int i = 0; i < 3; i++) {
             Scenery.Obj("位置" + (i + 1), go, new Vector3(1.2f * (i - 1), y, 0));
         }
-        return go;
-    }
-
-    static AudioSource Audio(GameObject go, string clip, bool loop) {
-        var source = go.AddComponent<AudioSource>();
-        source.clip = Scenery.Clip(clip, 1);
-        source.loop = loop;
-        return source;
-    }
-
-    static GameObject Off(GameObject go) {
-        go.SetActive(false);
         return go;
     }
 }

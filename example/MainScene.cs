@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DraveTia;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -39,15 +38,7 @@ public static class MainScene {
         var main = Scenery.Cam("Main Camera", Scenery.Root("MainCamera"), new Vector3(0, 2, -10), Vector3.zero);
         main.gameObject.tag = "MainCamera";
 
-        var sounds = Scenery.Root("SoundMaster");
-        var master = sounds.AddComponent<SoundMaster>();
-        var container = Scenery.Obj("objects", sounds);
-        foreach (var key in soundKeys) {
-            Scenery.SoundObject(container, key);
-        }
-        master.sounds = new SoundData[0];
-        master.objectSoundContainer = new[] { container.transform };
-        master.defaultAudioSource = sounds.AddComponent<AudioSource>();
+        Scenery.SoundMaster(soundKeys);
         Scenery.Root("SceneLoader").AddComponent<SceneLoader>();
 
         var game = Scenery.Root("PFG");
@@ -111,13 +102,6 @@ public static class MainScene {
         return go;
     }
 
-    static SmartGameEffect Effect(string name, GameObject parent) {
-        var go = Scenery.Obj(name, parent);
-        Scenery.Obj("particles", go).AddComponent<ParticleSystem>();
-        go.SetActive(false);
-        return go.AddComponent<SmartGameEffect>();
-    }
-
     static MoneyUI BuildMoney() {
         var go = Ui("Money", Canvas, new Vector2(1180, 680), new Vector2(160, 60));
         go.AddComponent<CanvasGroup>();
@@ -128,9 +112,9 @@ public static class MainScene {
         change.gameObject.SetActive(false);
         Scenery.Set(money, "textfield", text);
         Scenery.Set(money, "changeText", change);
-        Scenery.Set(money, "addFx", Effect("addFx", go));
-        Scenery.Set(money, "minusFx", Effect("minusFx", go));
-        Scenery.Set(money, "flashFx", Effect("flashFx", go));
+        Scenery.Set(money, "addFx", Scenery.Effect("addFx", go));
+        Scenery.Set(money, "minusFx", Scenery.Effect("minusFx", go));
+        Scenery.Set(money, "flashFx", Scenery.Effect("flashFx", go));
         return money;
     }
 

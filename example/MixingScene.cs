@@ -51,12 +51,12 @@ public static class MixingScene {
         go.AddComponent<Animator>().enabled = false;
         var mixer = go.AddComponent<MixingMachine>();
         mixer.eachPressMixingTimes = "2,3";
-        mixer.runAudio = Audio(go, "run", true);
+        mixer.runAudio = Scenery.Audio(go, "run", true);
         mixer.valves = new[] { Valve(go, 1, -1.2f, "01002"), Valve(go, 2, 1.2f, "01003") };
-        mixer.btnFx = Off(Scenery.Obj("按钮光圈", go, new Vector3(0, 0.6f, -0.8f)));
-        mixer.greenBtn = Off(Scenery.Obj("绿灯", go, new Vector3(0.5f, 0.6f, -0.8f)));
-        mixer.finishFx = Off(Scenery.Obj("完成特效", go, new Vector3(0, 2, -0.5f)));
-        mixer.exportFx = Effect("出料特效", go, new Vector3(0, 0, -1));
+        mixer.btnFx = Scenery.Off(Scenery.Obj("按钮光圈", go, new Vector3(0, 0.6f, -0.8f)));
+        mixer.greenBtn = Scenery.Off(Scenery.Obj("绿灯", go, new Vector3(0.5f, 0.6f, -0.8f)));
+        mixer.finishFx = Scenery.Off(Scenery.Obj("完成特效", go, new Vector3(0, 2, -0.5f)));
+        mixer.exportFx = Scenery.Effect("出料特效", go, new Vector3(0, 0, -1));
 
         var water = Scenery.Obj("水", go, new Vector3(0, 1, 0.5f)).AddComponent<MixingMachineWater>();
         water.waterLevelRange = new Vector2(0.4f, 1.2f);
@@ -67,7 +67,7 @@ public static class MixingScene {
         var surface = Scenery.Box("水面", water.gameObject, Vector3.zero, new Vector3(1.6f, 0.1f, 1.6f));
         water.water = surface.AddComponent<DynamicWater>();
         surface.AddComponent<DynamicWaterSolverAmbientSimple>();
-        water.splashFx = Effect("水花", water.gameObject, Vector3.zero);
+        water.splashFx = Scenery.Effect("水花", water.gameObject, Vector3.zero);
         mixer.water = water;
 
         var button = Scenery.Box("搅拌按钮", go, new Vector3(0, 0.6f, -0.7f), new Vector3(0.5f, 0.3f, 0.3f));
@@ -98,9 +98,9 @@ public static class MixingScene {
         valve.guideSoundId = guideSound;
         valve.container = Scenery.Obj("容器" + n, mixer, new Vector3(x, 2.8f, 0.3f)).AddComponent<Animator>();
         valve.tube = Scenery.Obj("管子" + n, mixer, new Vector3(x, 1.1f, 0.3f)).AddComponent<Animator>();
-        valve.flowSound = Audio(valve.tube.gameObject, "flow", true);
-        valve.spinNoise = Audio(go, "noise", true);
-        valve.tour = Off(Scenery.Obj("阀门提示" + n, mixer, new Vector3(x, 1.6f, -0.8f))).AddComponent<SpiningIndicator>();
+        valve.flowSound = Scenery.Audio(valve.tube.gameObject, "flow", true);
+        valve.spinNoise = Scenery.Audio(go, "noise", true);
+        valve.tour = Scenery.Off(Scenery.Obj("阀门提示" + n, mixer, new Vector3(x, 1.6f, -0.8f))).AddComponent<SpiningIndicator>();
         valve.tour.rotateSpd = 180;
         valve.tour.spiningDuration = 2;
         valve.tour.tourVoiceId = "01004";
@@ -126,7 +126,7 @@ public static class MixingScene {
             bowl.fluidEndY = 0.3f;
             bowl.fluid = Scenery.Obj("液体", bowl.gameObject);
             Props.Renderer(bowl.fluid, "juice");
-            bowl.splashFx = Effect("水花", bowl.gameObject, Vector3.zero);
+            bowl.splashFx = Scenery.Effect("水花", bowl.gameObject, Vector3.zero);
             con.fluids[i] = bowl;
         }
         Scenery.Set(con, "bowls", bowls);
@@ -143,12 +143,12 @@ public static class MixingScene {
         blender.srcCon = srcCon;
         blender.mixingUi = ui;
         blender.eachPressMixingTimes = "1.5,1.5";
-        blender.runAudio = Audio(go, "run", true);
-        blender.btnFx = Off(Scenery.Obj("按钮光圈", go, new Vector3(0, 0.5f, -0.9f)));
-        blender.pressFx = Off(Scenery.Obj("按下光圈", go, new Vector3(0, 0.5f, -0.9f)));
+        blender.runAudio = Scenery.Audio(go, "run", true);
+        blender.btnFx = Scenery.Off(Scenery.Obj("按钮光圈", go, new Vector3(0, 0.5f, -0.9f)));
+        blender.pressFx = Scenery.Off(Scenery.Obj("按下光圈", go, new Vector3(0, 0.5f, -0.9f)));
         blender.stainRend = Props.Renderer(Scenery.Obj("杯壁", go, new Vector3(0, 1.3f, 0)), "stain");
         blender.dropFxRoot = Scenery.Obj("滴落", go, new Vector3(0, 2, 0)).transform;
-        blender.exportFX = Effect("出汁特效", go, new Vector3(0, 0.3f, -0.5f));
+        blender.exportFX = Scenery.Effect("出汁特效", go, new Vector3(0, 0.3f, -0.5f));
         Scenery.Obj("漩涡", go, new Vector3(0, 1.2f, 0)).AddComponent<BlenderTwirl>();
 
         var water = Scenery.Obj("果汁", go, new Vector3(0, 1.1f, 0));
@@ -156,7 +156,7 @@ public static class MixingScene {
         blender.water.meshRend = water.AddComponent<SkinnedMeshRenderer>();
         blender.water.meshRend.sharedMaterial = new Material(Shader.Find("Standard")) { name = "blend" };
         blender.water.waveCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
-        blender.water.particleRend = Props.Renderer(Off(Scenery.Obj("泡泡", water)), "bubbles");
+        blender.water.particleRend = Props.Renderer(Scenery.Off(Scenery.Obj("泡泡", water)), "bubbles");
 
         var config = ScriptableObject.CreateInstance<FlavorConfig>();
         var items = new System.Collections.Generic.List<FlavorConfigItem> {
@@ -182,7 +182,7 @@ public static class MixingScene {
     }
 
     static FlavorBottle Bottle(GameObject blender, int i) {
-        var go = Off(Scenery.Obj(Flavors[i] + "瓶", blender, new Vector3(0.3f * i - 0.45f, 2.6f, 0)));
+        var go = Scenery.Off(Scenery.Obj(Flavors[i] + "瓶", blender, new Vector3(0.3f * i - 0.45f, 2.6f, 0)));
         go.AddComponent<Animator>();
         var bottle = go.AddComponent<FlavorBottle>();
         bottle.pourFx = Scenery.Obj("倒汁", go).AddComponent<ParticleSystem>();
@@ -192,26 +192,5 @@ public static class MixingScene {
             return fx;
         });
         return bottle;
-    }
-
-    // An effect whose first child renders (the blender tints it) and emits.
-    static SmartGameEffect Effect(string name, GameObject parent, Vector3 position) {
-        var go = Off(Scenery.Obj(name, parent, position));
-        var particles = Scenery.Obj("particles", go);
-        Props.Renderer(particles, name);
-        particles.AddComponent<ParticleSystem>();
-        return go.AddComponent<SmartGameEffect>();
-    }
-
-    static AudioSource Audio(GameObject go, string clip, bool loop) {
-        var source = go.AddComponent<AudioSource>();
-        source.clip = Scenery.Clip(clip, 2);
-        source.loop = loop;
-        return source;
-    }
-
-    static GameObject Off(GameObject go) {
-        go.SetActive(false);
-        return go;
     }
 }

@@ -19,7 +19,7 @@ public static class MouldScene {
 
         var root = Scenery.Obj("选择模具", cutFruit);
         Select = root.AddComponent<SelectMouldController>();
-        root.AddComponent<UiMouldDrag>().mouldDragEffect = Off(Scenery.Obj("拖模具提示", root, turntable + front));
+        root.AddComponent<UiMouldDrag>().mouldDragEffect = Scenery.Off(Scenery.Obj("拖模具提示", root, turntable + front));
         Moulds = root.AddComponent<MouldController>();
         Select.IMouldController = Moulds;
         Select.MouldUpDownMachine = Scenery.Obj("转盘", root, turntable);
@@ -82,10 +82,5 @@ public static class MouldScene {
             go.AddComponent<ParticleSystem>();
             return go;
         });
-    }
-
-    static GameObject Off(GameObject go) {
-        go.SetActive(false);
-        return go;
     }
 }

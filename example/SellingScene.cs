@@ -69,7 +69,7 @@ public static class SellingScene {
         Props.Renderer(go, "fridge");
         go.AddComponent<Animator>();
         var fridge = go.AddComponent<Fridge>();
-        fridge.openFx = Effect("开门特效", go, new Vector3(0, 1.2f, 0.4f));
+        fridge.openFx = Scenery.Effect("开门特效", go, new Vector3(0, 1.2f, 0.4f));
         return fridge;
     }
 
@@ -92,7 +92,7 @@ public static class SellingScene {
         till.coinFall = Scenery.Obj("落币", go).AddComponent<CoinFall>();
         till.coinFall.starPoint = Scenery.Obj("落币起点", go, new Vector3(0, 0.6f, 0)).transform;
         till.coinFall.endPoint = Scenery.Obj("落币终点", go, new Vector3(0, 0.1f, 0)).transform;
-        till.coinFall.fx = Effect("落币特效", go, new Vector3(0, 0.5f, 0));
+        till.coinFall.fx = Scenery.Effect("落币特效", go, new Vector3(0, 0.5f, 0));
         till.lcd = Scenery.Obj("显示屏", go, new Vector3(0, 0.3f, 0.25f)).AddComponent<Text>();
         till.lcd.text = "WELCOME";
         till.lcd.gameObject.SetActive(false);
@@ -127,10 +127,10 @@ public static class SellingScene {
             Scenery.Obj("果子", bubble);
             bubble.SetActive(false);
             buyer.bubble = bubble.AddComponent<ThinkingBubble>();
-            buyer.niceFx = Off(Scenery.Obj("好吃", go, new Vector3(0, 2, 0)));
-            buyer.awfulFx = Off(Scenery.Obj("难吃", go, new Vector3(0, 2, 0)));
-            buyer.hotFx = Off(Scenery.Obj("好辣", go, new Vector3(0, 2, 0)));
-            buyer.disappointFx = Off(Scenery.Obj("失望", go, new Vector3(0, 2, 0)));
+            buyer.niceFx = Scenery.Off(Scenery.Obj("好吃", go, new Vector3(0, 2, 0)));
+            buyer.awfulFx = Scenery.Off(Scenery.Obj("难吃", go, new Vector3(0, 2, 0)));
+            buyer.hotFx = Scenery.Off(Scenery.Obj("好辣", go, new Vector3(0, 2, 0)));
+            buyer.disappointFx = Scenery.Off(Scenery.Obj("失望", go, new Vector3(0, 2, 0)));
             return go;
         });
     }
@@ -147,17 +147,5 @@ public static class SellingScene {
             pop.stickTrans = Scenery.Obj("棒子", go, new Vector3(0, -0.3f, 0)).transform;
             return go;
         });
-    }
-
-    static SmartGameEffect Effect(string name, GameObject parent, Vector3 position) {
-        var go = Scenery.Obj(name, parent, position);
-        Scenery.Obj("particles", go).AddComponent<ParticleSystem>();
-        go.SetActive(false);
-        return go.AddComponent<SmartGameEffect>();
-    }
-
-    static GameObject Off(GameObject go) {
-        go.SetActive(false);
-        return go;
     }
 }

@@ -1,4 +1,3 @@
-using DraveTia;
 using Talmenix.AD.Appodeal;
 using Talmenix.Framework.YouTuBeTV;
 using UnityEngine;
@@ -33,15 +32,7 @@ public static class WelcomeScene {
         uicam.orthographic = true;
         uicam.depth = 1;
 
-        var sounds = Scenery.Root("SoundMaster");
-        var master = sounds.AddComponent<SoundMaster>();
-        var container = Scenery.Obj("objects", sounds);
-        foreach (var key in soundKeys) {
-            Scenery.SoundObject(container, key);
-        }
-        master.sounds = new SoundData[0];
-        master.objectSoundContainer = new[] { container.transform };
-        master.defaultAudioSource = sounds.AddComponent<AudioSource>();
+        Scenery.SoundMaster(soundKeys);
         Scenery.Root("SceneLoader").AddComponent<SceneLoader>().loadingScene = Scenes.Loading;
         Scenery.Root("ShowADctr").AddComponent<ShowADctr>();
 
