@@ -48,11 +48,6 @@ namespace UnityEngine
             set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; }
         }
 
-        public Material[] sharedMaterials {
-            get => (Material[])mats.Clone();
-            set => mats = (Material[])value.Clone();
-        }
-
         // The first access gives this renderer its own copy, which is then its material.
         public Material material {
             get {

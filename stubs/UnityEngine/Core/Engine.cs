@@ -42,9 +42,6 @@ namespace UnityEngine {
         static partial void ProcessPhysics();
         static partial void ProcessPointer();
 
-        // host
-        public static void ClearLog() => log.Clear();
-
         internal static void AddLog(string line) {
             log.Add(line);
             if (EchoLog) Console.WriteLine(line);
@@ -81,9 +78,6 @@ namespace UnityEngine {
 
         // host: the key is down on the next frame and up on the frame after.
         public static void PressKey(KeyCode key) => Input.queued.Add(key);
-
-        // host
-        public static void SetTouches(params Touch[] touches) => Input.touchList = (Touch[])(touches ?? new Touch[0]).Clone();
 
         // host: destroys everything and returns to a fresh start.
         public static void Reset(int seed = 0) {

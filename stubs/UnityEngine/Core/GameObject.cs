@@ -41,7 +41,6 @@ namespace UnityEngine {
             }
         }
 
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public void SetActive(bool value) {
             if (active == value) return;
@@ -178,11 +177,6 @@ namespace UnityEngine {
             var r = new List<GameObject>();
             foreach (var t in Engine.SceneComponents<Transform>()) if (t.go.tag == tag) r.Add(t.go);
             return r.ToArray();
-        }
-
-        public static GameObject FindWithTag(string tag) {
-            var all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
         }
     }
 }

@@ -5,20 +5,16 @@ namespace UnityEngine {
     public static class Input {
         internal static Vector2 mouse;
         internal static readonly bool[] hostButtons = new bool[3], held = new bool[3], down = new bool[3], up = new bool[3];
-        internal static HashSet<KeyCode> queued = new HashSet<KeyCode>(), keys = new HashSet<KeyCode>(),
-            keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+        internal static HashSet<KeyCode> queued = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
         internal static Touch[] touchList = new Touch[0];
 
         public static Vector3 mousePosition => new Vector3(mouse.x, mouse.y, 0);
         public static bool GetMouseButton(int button) => button >= 0 && button < 3 && held[button];
         public static bool GetMouseButtonDown(int button) => button >= 0 && button < 3 && down[button];
         public static bool GetMouseButtonUp(int button) => button >= 0 && button < 3 && up[button];
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
         public static int touchCount => touchList.Length;
         public static Touch[] touches => (Touch[])touchList.Clone();
-        public static Touch GetTouch(int index) => touchList[index];
 
         // Frame step 2: edges against last frame's state.
         internal static void BeginFrame() {
@@ -27,10 +23,7 @@ namespace UnityEngine {
                 up[i] = !hostButtons[i] && held[i];
                 held[i] = hostButtons[i];
             }
-            keysUp = keys;
-            keysUp.ExceptWith(queued);
             keysDown = queued;
-            keys = new HashSet<KeyCode>(queued);
             queued = new HashSet<KeyCode>();
         }
 
@@ -38,9 +31,7 @@ namespace UnityEngine {
             mouse = default;
             for (int i = 0; i < 3; i++) hostButtons[i] = held[i] = down[i] = up[i] = false;
             queued.Clear();
-            keys.Clear();
             keysDown.Clear();
-            keysUp.Clear();
             touchList = new Touch[0];
         }
     }

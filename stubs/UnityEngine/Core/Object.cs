@@ -13,8 +13,6 @@ namespace UnityEngine {
             set { if (this is Component c) c.gameObject.name = value; else objName = value; }
         }
 
-        public int GetInstanceID() => id;
-
         public static bool operator ==(Object a, Object b) {
             if (a is null) return b is null || b.destroyed;
             if (b is null) return a.destroyed;
@@ -32,8 +30,6 @@ namespace UnityEngine {
             if (obj is null || obj.destroyed) return;
             Engine.pendingDestroys.Add((obj, Time.time + t));
         }
-
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target) {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;

@@ -41,12 +41,9 @@ namespace UnityEngine {
         internal static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
-        public static void DeleteAll() => values.Clear();
         public static void Save() { }
         public static void SetInt(string key, int value) => values[key] = value;
         public static void SetFloat(string key, float value) => values[key] = value;
-        public static void SetString(string key, string value) => values[key] = value;
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
@@ -56,7 +53,6 @@ namespace UnityEngine {
         public static bool isDebugBuild => false;
 
         public static void Log(object message) => Engine.AddLog("[Log] " + Text(message));
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Engine.AddLog("[Warning] " + Text(message));
         public static void LogError(object message) => Engine.AddLog("[Error] " + Text(message));
         public static void LogException(Exception exception) => Engine.AddLog($"[Exception] {exception.GetType().Name}: {exception.Message}");

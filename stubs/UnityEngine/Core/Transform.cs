@@ -44,8 +44,6 @@ namespace UnityEngine {
             return Divide(Quaternion.Inverse(localRot) * (p - localPos), localScl);
         }
 
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         static Vector3 Divide(Vector3 v, Vector3 s) =>
             new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
@@ -109,11 +107,6 @@ namespace UnityEngine {
         }
 
         public Transform FindChild(string n) => Find(n);
-
-        public bool IsChildOf(Transform parent) {
-            for (var t = this; t != null; t = t.parentT) if (t == parent) return true;
-            return false;
-        }
 
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
     }
