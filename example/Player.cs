@@ -19,13 +19,7 @@ public static class Player {
             case "tap": Engine.Tap(Find(w[1])); break;
             case "press": Engine.Press(Find(w[1])); break;
             case "release": Engine.Release(); break;
-            case "drag":
-                if (w.Length > 3) {
-                    DragAndHold(Find(w[1]), Find(w[2]), Number(w[3]));
-                } else {
-                    Engine.DragTo(Find(w[1]), Find(w[2]));
-                }
-                break;
+            case "drag": Engine.DragTo(Find(w[1]), Find(w[2]), 10, w.Length > 3 ? Number(w[3]) : 0); break;
             case "hold":
                 Engine.Press(Find(w[1]));
                 Engine.Run(Number(w[2]));
@@ -71,18 +65,6 @@ public static class Player {
 
     static string Path(Transform t) {
         return t.parent == null ? "/" + t.name : Path(t.parent) + "/" + t.name;
-    }
-
-    // A drag that keeps the finger down on the target for some seconds before it lifts.
-    static void DragAndHold(GameObject from, GameObject to, float seconds) {
-        Vector2 start = Engine.ScreenPointOf(from), end = Engine.ScreenPointOf(to);
-        Engine.Press(from);
-        for (int i = 1; i <= 10; i++) {
-            Engine.SetMouse(Vector2.Lerp(start, end, i / 10f));
-            Engine.Step();
-        }
-        Engine.Run(seconds);
-        Engine.Release();
     }
 
     // A finger circling the object's centre, clockwise on screen, ten degrees a frame.

@@ -234,18 +234,19 @@ namespace UnityEngine
             Step();
         }
 
-        // host: press on from, move in a straight line to toScreen over frames steps, release.
-        public static void Drag(GameObject from, Vector2 toScreen, int frames = 10) {
+        // host: press on from, move in a straight line to toScreen over frames steps, hold there for hold seconds, release.
+        public static void Drag(GameObject from, Vector2 toScreen, int frames = 10, float hold = 0) {
             Vector2 start = ScreenPointOf(from);
             Press(from);
             for (int i = 1; i <= frames; i++) {
                 SetMouse(Vector2.Lerp(start, toScreen, (float)i / frames));
                 Step();
             }
+            Run(hold);
             Release();
         }
 
         // host: drag from one object to another's screen point.
-        public static void DragTo(GameObject from, GameObject to, int frames = 10) => Drag(from, ScreenPointOf(to), frames);
+        public static void DragTo(GameObject from, GameObject to, int frames = 10, float hold = 0) => Drag(from, ScreenPointOf(to), frames, hold);
     }
 }
