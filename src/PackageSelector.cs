@@ -114,7 +114,7 @@ public class PackageSelector : MonoBehaviour, IPointerDownHandler {
 
         // Dots fade toward the new index while the slide runs; currentIndex itself changes only
         // when it ends.
-        UpdateIndicators(v, false);
+        UpdateIndicators(-v, false);
     }
 
     void Start () {
@@ -139,7 +139,7 @@ public class PackageSelector : MonoBehaviour, IPointerDownHandler {
                 items.RemoveAt(0);
                 items.Add(moveItem);
 
-                currentIndex--;
+                currentIndex++;
             }
             else
             {
@@ -147,7 +147,7 @@ public class PackageSelector : MonoBehaviour, IPointerDownHandler {
                 items.RemoveAt(items.Count - 1);
                 items.Insert(0, moveItem);
 
-                currentIndex++;
+                currentIndex--;
             }
 
             while (currentIndex < 0)

@@ -43,9 +43,9 @@ public class WelcomeMrg : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        DataCollector.CollectSectionByAge("场景进入-欢迎界面");
+        DataCollector.CollectSectionByAge("场景时长-欢迎界面");
         //公共统计
-        DataCollector.CollectByAge("xggc061", "场景时长-欢迎界面");
+        DataCollector.CollectByAge("xggc061", "场景进入-欢迎界面");
 
         hemaAnim = hema.GetComponent<Animator>();
         ciweiAnim = ciwei.GetComponent<Animator>();

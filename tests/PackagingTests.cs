@@ -95,11 +95,12 @@ public class PackagingTests : EngineTest {
         Engine.Step();
 
         selector.ChangePositions(-1);
-        Assert.Equal(3, LitDot(selector));
         Assert.Equal("包装选项1(Clone)", Centred(selector));
+        Assert.Equal(1, LitDot(selector));
         selector.ChangePositions(1);
-        Assert.Equal(0, LitDot(selector));
-        Assert.Equal("包装选项0(Clone)", Centred(selector));
+        selector.ChangePositions(1);
+        Assert.Equal($"包装选项{PackagingScene.PackageCount - 1}(Clone)", Centred(selector));
+        Assert.Equal(PackagingScene.PackageCount - 1, LitDot(selector));
     }
 
     static int LitDot(PackageSelector selector) {

@@ -76,6 +76,7 @@ public class WelcomeTests : EngineTest {
         Assert.Equal(1, mainLoads);
         Assert.Contains("DataCollector.CollectByAge(xggc062, 场景进入-loading)", ServiceLog.Calls);
         Assert.Contains("DataCollector.StopSection(场景时长-loading)", ServiceLog.Calls);
+        Assert.Contains("DataCollector.StopSection(场景时长-欢迎界面)", ServiceLog.Calls);
         AssertNoExceptions();
     }
 
