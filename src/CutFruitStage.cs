@@ -39,7 +39,40 @@ public class CutFruitStage : PFStage {
         Singleton<SyringesManager>.Instance.OperationSyringes();
     }
 
-    // As in SellingStage, there is no end state to reach at once.
+    /// <summary>
+    /// The stage's end state at once, as the stick step expects it: three moulds, each full of one
+    /// of the juices, stand on the conveyor with the first at the stick, the syringes and the
+    /// fruit belt are gone and the stick belt shows at the stick station. PFG moves on itself.
+    /// </summary>
     public override void Skip() {
+        var moulds = Singleton<SelectMouldController>.Instance.IMouldController;
+        var transitions = Singleton<CutFruitController>.Instance.GetComponent<TransitionsAnimController>();
+        for (int i = moulds.mouldList.Count; i < flavors.Length; i++) {
+            moulds.selectMouldID = i;
+            moulds.SetInstantiate();
+            moulds.operationMouldGo = moulds.curMouldGo;
+            moulds.operatorIceGreamIndex = 0;
+            moulds.SetOperatorLayer(flavors[i].color);
+            Transform layer = moulds.curMouldGo.GetComponent<Mould>().IceGream[0].transform;
+            layer.localScale = new Vector3(1, 0.99f, 1);
+            layer.GetChild(0).gameObject.SetActive(false);
+            layer.GetChild(1).gameObject.SetActive(true);
+            moulds.curMouldGo.transform.localScale = Singleton<PosMgr>.Instance.mouldPos[0].localScale;
+        }
+        for (int i = 0; i < moulds.mouldList.Count; i++) {
+            Transform mould = moulds.mouldList[i].transform;
+            mould.SetParent(transitions.ConveyorPos[i].parent);
+            mould.position = transitions.ConveyorPos[i].position;
+            mould.rotation = transitions.ConveyorPos[i].rotation;
+        }
+        moulds.operationMouldGo = moulds.mouldList[0];
+        Singleton<SelectMouldController>.Instance.mouldOperatorType = MouldOperatorType.AddStick;
+        Singleton<SyringesManager>.Instance.ShowSyringes(false);
+        transitions.Miaomiao.HideAndSetPosToStick();
+        transitions.GetComponent<UiFruitDrag>().StopDrag();
+        Camera.main.MoveCameraTween(PFG.Ins.cameraList.GetComp<Camera>("传送带"), 0);
+        var sticks = Singleton<SelectStickController>.Instance;
+        sticks.GetComponent<UiStickDrag>().Init();
+        sticks.ShowUI();
     }
 }

@@ -37,7 +37,8 @@ public class PFG : MonoBehaviour {
     }
 
     /// <summary>
-    /// Ends the current stage and starts the next one with its data.
+    /// Ends the current stage and starts the next one with its data; after the last one the game
+    /// goes back to the main scene.
     /// </summary>
     public void NextStage() {
         PFStage from = CurrentStage;
@@ -46,6 +47,8 @@ public class PFG : MonoBehaviour {
         int next = System.Array.IndexOf(stages, from) + 1;
         if (next < stages.Length) {
             StartStage(next, data);
+        } else {
+            ui.GotoMainScene();
         }
     }
 

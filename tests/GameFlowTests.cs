@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -115,5 +116,35 @@ public class GameFlowTests : EngineTest {
         Assert.Same(probe, PFG.Ins.CurrentStage);
         Engine.Run(8);
         Assert.Single(probe.calls.FindAll(c => c == "Initiate"));
+    }
+
+    [Fact]
+    public void SkippingEveryStageMakesTheMouldsForTheSticksAndEndsBackAtTheOpening() {
+        var pfg = LoadMain();
+        pfg.Skip();
+        pfg.Skip();
+        var juice = ((FlavorData[])Assert.IsType<CutFruitStage>(pfg.CurrentStage).FinalData).Select(f => f.color).ToArray();
+        pfg.Skip();
+        Assert.IsType<SelectStickStage>(pfg.CurrentStage);
+        Engine.Step();
+        pfg.Skip();
+        var moulds = Assert.IsType<FreezingStage>(pfg.CurrentStage).molds.Select(m => m.GetComponent<Mould>()).ToArray();
+        Assert.Equal(3, moulds.Length);
+        for (int i = 0; i < 3; i++) {
+            Assert.Equal(1, moulds[i].StickParent.childCount);
+            Assert.Equal(juice[i], moulds[i].IceGream[0].GetComponentInChildren<Renderer>().material.color);
+            Assert.Equal(1, moulds[i].GetComponent<PopsicleData>().SourceCount);
+        }
+
+        Engine.Run(1);
+        pfg.Skip();
+        Engine.Run(1);
+        pfg.Skip();
+        Assert.IsType<SellingStage>(pfg.CurrentStage);
+        Engine.Run(1);
+        pfg.Skip();
+        Assert.True(Engine.RunUntil(() => PFG.Ins != pfg && PFG.Ins.CurrentStage != null, 5));
+        Assert.IsType<OpeningStage>(PFG.Ins.CurrentStage);
+        AssertNoExceptions();
     }
 }
