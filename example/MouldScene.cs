@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The mould station beside the board: the turntable MouldUpDownMachine with the drop collider
 /// mouldCollider at its front, the pour trigger 注入口 above it, the syringes' pour anchors, the
-/// fruit slots of the three moulds (果肉位1..3, where the moulds stand when the fruit goes in), the
+/// fruit slots of the three moulds (果肉位1..3, on the turntable where each mould is put), the
 /// mould prefabs (Props.Mould) with their belt icons and the view 选择模具.
 /// </summary>
 public static class MouldScene {
@@ -37,10 +37,10 @@ public static class MouldScene {
             pos.syringesPourPos[i] = Scenery.Obj("注射位" + (i + 1), root, new Vector3(0.15f * (i + 1), 1.2f, 3.3f)).transform;
         }
 
-        // After the pours (two turns a mould) mould k stands 120° * (6 - k) round from the front.
-        Moulds.FruitSlots = Scenery.Obj("果肉位", root).transform;
+        // On the turntable, so they turn with it: mould k is put on at the front after k turns.
+        Moulds.FruitSlots = Scenery.Obj("果肉位", Select.MouldUpDownMachine).transform;
         for (int k = 0; k < 3; k++) {
-            var at = turntable + Quaternion.Euler(0, 120 * (6 - k), 0) * front;
+            var at = Quaternion.Euler(0, -120 * k, 0) * front;
             var slots = Scenery.Box("果肉位" + (k + 1), Moulds.FruitSlots.gameObject, at + new Vector3(0, 0.1f, 0), new Vector3(0.25f, 0.2f, 0.25f));
             for (int j = 0; j < 3; j++) {
                 Scenery.Obj("果肉" + (j + 1), slots, new Vector3(0.05f * (j - 1), 0.05f, 0));

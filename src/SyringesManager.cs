@@ -400,9 +400,9 @@ public class SyringesManager : Singleton<SyringesManager>
                     .GetComponent<MouldTurntable>().TrRotate());
                 Singleton<SelectMouldController>.Instance.IMouldController.GetOperatorMould();
 
-                float total = 0;
                 foreach (var item in Singleton<SelectMouldController>.Instance.IMouldController.mouldList)
                 {
+                    float total = 0;
                     foreach (var item2 in item.GetComponent<Mould>().IceGream)
                     {
                         total += item2.transform.localScale.y;
@@ -410,8 +410,7 @@ public class SyringesManager : Singleton<SyringesManager>
 
                     // Each mould that totals under 0.99 gets the gap added to its topmost active
                     // layer. For example, layers of 0.3 and 0.4 with layer 2 active give layer 2 a
-                    // scale of 0.99 - 0.7 = 0.29. total is never reset between moulds, so it
-                    // carries over from one mould to the next.
+                    // scale of 0.99 - 0.7 = 0.29.
                     if (total < 0.99f)
                     {
                         if (item.GetComponent<Mould>().IceGream[2].gameObject.activeSelf)

@@ -89,22 +89,34 @@ public class MouldTests : EngineTest {
     }
 
     [Fact]
-    public void TheFailedPathAfterThreeEmptySyringesTopsTheMouldsUp() {
+    public void TheFailedPathAfterASyringePouredIntoTwoMouldsTopsEveryMouldUp() {
         CutFruitTests.Begin();
         Perform(CutFruitTests.Play);
         Perform(Choose);
 
-        // Each syringe let go with no juice left over no mould: it drains and lifts away.
-        var syringes = SyringesManager.Instance;
-        for (int i = 0; i < 3; i++) {
-            syringes.syringesID = i;
-            syringes.SetSyringesBlendShapeWeight(0);
-            Engine.Run(2);
-        }
+        // Syringe 1 pours a little into the first mould and the rest into the second.
+        Perform("drag 针筒1 注入口 1", "wait 1", "drag 针筒2 注入口 3", "wait 2", "drag 针筒1 注入口 3", "wait 2", "drag 针筒3 注入口 3", "wait 3");
         Assert.Contains("[Error] 失败了", Engine.Log);
-        Assert.All(Moulds.mouldList, m => Assert.Equal(0.99f, Filled(m), 3));
+        Assert.All(Moulds.mouldList, m => Assert.InRange(Filled(m), 0.99f, 1.01f));
         Assert.Equal(MouldOperatorType.AddFruit, SelectMouldController.Instance.mouldOperatorType);
-        Assert.All(syringes.cutSyringesList, s => Assert.False(s.gameObject.activeSelf));
+        Assert.All(SyringesManager.Instance.cutSyringesList, s => Assert.False(s.gameObject.activeSelf));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void FruitGoesIntoTheMouldStandingAtTheSlotAfterAFourthMould() {
+        CutFruitTests.Begin();
+        Perform(CutFruitTests.Play);
+        Perform(Choose.Take(6));
+        Perform("drag 模具1图标(Clone) mouldCollider", "wait 1", "tap 选好模具", "wait 1");
+        Perform(Pour);
+
+        var mould = Moulds.mouldList[1];
+        var apart = mould.transform.position - Player.Find("果肉位2").transform.position;
+        Assert.True(new Vector2(apart.x, apart.z).magnitude < 1e-3f);
+        Perform("drag 盘子1/位1/猕猴桃 果肉位2");
+        Assert.Equal(new[] { "猕猴桃" }, mould.GetComponent<PopsicleData>().Fruits);
+        Assert.Equal(1, mould.GetComponent<Mould>().FruitParent.transform.childCount);
         AssertNoExceptions();
     }
 }
