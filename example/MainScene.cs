@@ -39,7 +39,7 @@ public static class MainScene {
         main.gameObject.tag = "MainCamera";
 
         Scenery.SoundMaster(soundKeys);
-        Scenery.Root("SceneLoader").AddComponent<SceneLoader>();
+        var loader = Scenery.Root("SceneLoader").AddComponent<SceneLoader>();
 
         var game = Scenery.Root("PFG");
         Pfg = game.AddComponent<PFG>();
@@ -62,6 +62,7 @@ public static class MainScene {
         Pfg.ui.belt = BuildBelt();
         Pfg.ui.backBtn = Ui("返回", Canvas, new Vector2(60, 660), new Vector2(80, 80));
         Pfg.ui.backBtn.AddComponent<Image>();
+        Pfg.ui.backBtn.AddComponent<Button>().onClick.AddListener(() => loader.LoadSceneName(Scenes.Welcome));
 
         var wipe = Scenery.Obj("UVWipe", game).AddComponent<ControlUV>();
         wipe.cover = Scenery.Obj("cover", wipe.gameObject).AddComponent<MeshRenderer>();

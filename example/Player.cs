@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Turns lines of text into what a player's finger and the engine's animations would do:
 ///   tap NAME | press NAME | release | drag NAME TARGET [SECONDS] | hold NAME SECONDS | spin NAME DEGREES
-///   key KEYCODE | anim NAME STATE | event NAME FUNCTION [ARG] | wait SECONDS | # comment
+///   key KEYCODE | anim NAME STATE | event NAME FUNCTION [ARG] | focus on|off | wait SECONDS | # comment
 /// NAME is an active object's name or the end of its path (a/b/c).
 /// </summary>
 public static class Player {
@@ -33,6 +33,7 @@ public static class Player {
                 break;
             case "anim": Find(w[1]).GetComponent<Animator>().HostSetState(w[2]); break;
             case "event": Find(w[1]).GetComponent<Animator>().HostAnimationEvent(w[2], w.Length > 3 ? w[3] : null); break;
+            case "focus": Engine.SetFocus(w[1] == "on"); break;
             case "wait": Engine.Run(Number(w[1])); break;
             default: throw new ArgumentException("unknown command: " + line);
         }

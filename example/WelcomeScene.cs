@@ -37,6 +37,8 @@ public static class WelcomeScene {
         Scenery.Root("ShowADctr").AddComponent<ShowADctr>();
 
         var welcome = Scenery.Root("WelcomeMrg").AddComponent<WelcomeMrg>();
+        // The characters' clips call their events on this object.
+        welcome.gameObject.AddComponent<Animator>();
         welcome.camGoPos = new[] {
             Scenery.Obj("camera leg 1", world, new Vector3(0, 2.5f, -7), new Vector3(8, 0, 0)).transform,
             Scenery.Obj("camera leg 2", world, new Vector3(0, 2, -4), new Vector3(5, 0, 0)).transform

@@ -67,6 +67,7 @@ public class WelcomeTests : EngineTest {
         Near(welcome.hemaTargetPos.position, welcome.hema.transform.position);
         Near(welcome.ciweiTargetPos.position, welcome.ciwei.transform.position);
         Assert.Equal(Scenes.Welcome, Scene);
+        Player.Run("event WelcomeMrg HemaPickup");
 
         Assert.True(Engine.RunUntil(() => Scene == Scenes.Main, 2));
         Assert.Equal(7.5f, Time.time - tapped, 1);
@@ -106,6 +107,19 @@ public class WelcomeTests : EngineTest {
         Engine.Run(3);
         Assert.Contains("SystemPlugin.LaunchApp(" + Candy + ")", ServiceLog.Calls);
         Assert.DoesNotContain(ServiceLog.Calls, c => c.StartsWith("SystemPlugin.InstallApp") || c.StartsWith("AppUpdatePlugin"));
+    }
+
+    [Fact]
+    public void ComingBackFromTheStorePageBringsTheCameraAndTheBubbleBack() {
+        Enter();
+        var cam = Camera.main.transform.position;
+        Player.Run("tap 糖果工厂");
+        Engine.Run(4.5f);
+        Assert.Contains(ServiceLog.Calls, c => c.StartsWith("AppUpdatePlugin.GetUpdateInfo"));
+        Assert.False(Player.Find("糖果工厂").GetComponent<CandyMgr>().Ui.activeSelf);
+        Perform("focus off", "focus on", "wait 1.1");
+        Near(cam, Camera.main.transform.position);
+        Assert.True(Player.Find("糖果气泡").activeSelf);
     }
 
     [Fact]
@@ -163,7 +177,8 @@ public class WelcomeTests : EngineTest {
         Engine.Run(4, 0.5f);
         Assert.True(ad._isShowAD);
 
-        Engine.LoadScene(Scenes.Welcome);
+        Player.Run("tap 返回");
+        Assert.True(Engine.RunUntil(() => Scene == Scenes.Welcome, 1));
         Engine.Run(1);
         Assert.Same(ad, ShowADctr.Instance);
         Assert.False(ad._isShowAD);

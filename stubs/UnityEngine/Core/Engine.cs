@@ -79,6 +79,16 @@ namespace UnityEngine {
         // host: the key is down on the next frame and up on the frame after.
         public static void PressKey(KeyCode key) => Input.queued.Add(key);
 
+        // host: the player leaves for another app (false) or comes back (true); every active
+        // behaviour gets OnApplicationPause, then OnApplicationFocus, as the player sends them.
+        public static void SetFocus(bool focus) {
+            foreach (var b in behaviours.ToArray()) {
+                if (!b.awoken || b.destroyed || !b.isActiveAndEnabled) continue;
+                Messages.Call(b, Messages.FindNamed(b.GetType(), "OnApplicationPause"), new object[] { !focus });
+                Messages.Call(b, Messages.FindNamed(b.GetType(), "OnApplicationFocus"), new object[] { focus });
+            }
+        }
+
         // host: destroys everything and returns to a fresh start.
         public static void Reset(int seed = 0) {
             foreach (var go in objects.ToArray()) if (go.tr.parentT == null) DestroyNow(go);
