@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// On a syringe's tip: the syringe it belongs to.
 /// </summary>
-public class ColliderInfo : MonoBehaviour {
+public class ColliderInfo : MonoBehaviour
+{
 
     public GameObject Parent;
 }

@@ -6,7 +6,8 @@ using UnityEngine;
 /// The cutting board: the fruit being cut and what its guide lines use, the end of each fruit and,
 /// on the cut OK, the start of the mould step.
 /// </summary>
-public class CutFruitController : Singleton<CutFruitController> {
+public class CutFruitController : Singleton<CutFruitController>
+{
 
     /// <summary>
     /// Fruits fully cut, 1..3; OnDestroy resets it for the next round.
@@ -40,13 +41,15 @@ public class CutFruitController : Singleton<CutFruitController> {
     /// Runs after every accepted swipe; only a swipe that used the fruit's last cut point ends it.
     /// The pieces go, so the next fruit's cuts do not find them.
     /// </summary>
-    public void CutFruitComplete() {
+    public void CutFruitComplete()
+    {
         if (!CutIsComplete) return;
         CutIsComplete = false;
         IGuideLinesController.HideGuideLine();
         IGuideLinesController.gameObject.SetActive(false);
         BoxCollider.SetActive(false);
-        foreach (Transform piece in NewCutFruitParent) {
+        foreach (Transform piece in NewCutFruitParent)
+        {
             piece.DOKill();
             Destroy(piece.gameObject);
         }
@@ -54,18 +57,21 @@ public class CutFruitController : Singleton<CutFruitController> {
         m_CutFruitNumber++;
         GetComponent<CamManager>().ToCutFruitCam(null);
         UiController.ShowCutFruitBtnEffect(m_CutFruitNumber);
-        if (m_CutFruitNumber < 3) {
+        if (m_CutFruitNumber < 3)
+        {
             CutFruitCollider.GetComponent<BoxCollider>().enabled = true;
             PFG.Ins.ui.belt.Show(false);
         }
     }
 
-    public void WaitAMomment() {
+    public void WaitAMomment()
+    {
         StartCoroutine(ToMoulds());
     }
 
     // The fruit belt lets go of the belt before it shows the moulds.
-    IEnumerator ToMoulds() {
+    IEnumerator ToMoulds()
+    {
         GetComponent<UiFruitDrag>().StopDrag();
         Camera.main.MoveCameraTween(PFG.Ins.cameraList.GetComp<Camera>("选择模具"), 1);
         yield return new WaitForSeconds(1);
@@ -79,7 +85,8 @@ public class CutFruitController : Singleton<CutFruitController> {
         DataCollector.CollectSectionByAge("场景时长-选择模具");
     }
 
-    protected override void OnDestroy() {
+    protected override void OnDestroy()
+    {
         base.OnDestroy();
         m_CutFruitNumber = 0;
     }

@@ -6,14 +6,16 @@ using UnityEngine;
 /// chosen, filled and given their fruit. It ends when SelectStickController moves the game on into
 /// SelectStickStage.
 /// </summary>
-public class CutFruitStage : PFStage {
+public class CutFruitStage : PFStage
+{
 
     FlavorData[] flavors;
 
     public override string StageName { get { return "CutFruitStage"; } }
     public override object FinalData { get { return flavors; } }
 
-    public override void SetData(object data) {
+    public override void SetData(object data)
+    {
         flavors = data as FlavorData[];
     }
 
@@ -21,10 +23,12 @@ public class CutFruitStage : PFStage {
     /// Bowl i of the tray holds the juice of Mixing's source bowl i, and so does the syringe that
     /// sucks it.
     /// </summary>
-    public override void Initiate() {
+    public override void Initiate()
+    {
         var tray = Singleton<CutFruitController>.Instance.GetComponent<TransitionsAnimController>().TrayGo.GetComponent<TrayManager>();
         var colors = new Color[flavors.Length];
-        for (int i = 0; i < flavors.Length; i++) {
+        for (int i = 0; i < flavors.Length; i++)
+        {
             colors[i] = flavors[i].color;
             tray.Bowls[i].InstantChangeColor(colors[i]);
             tray.Bowls[i].InstantFill(1);
@@ -34,7 +38,8 @@ public class CutFruitStage : PFStage {
         StartStateMachine();
     }
 
-    IEnumerator ToSyringes() {
+    IEnumerator ToSyringes()
+    {
         yield return Camera.main.MoveCameraYield(PFG.Ins.cameraList.GetComp<Camera>("抽取原汁"), 1);
         Singleton<SyringesManager>.Instance.OperationSyringes();
     }
@@ -44,10 +49,12 @@ public class CutFruitStage : PFStage {
     /// of the juices, stand on the conveyor with the first at the stick, the syringes and the
     /// fruit belt are gone and the stick belt shows at the stick station. PFG moves on itself.
     /// </summary>
-    public override void Skip() {
+    public override void Skip()
+    {
         var moulds = Singleton<SelectMouldController>.Instance.IMouldController;
         var transitions = Singleton<CutFruitController>.Instance.GetComponent<TransitionsAnimController>();
-        for (int i = moulds.mouldList.Count; i < flavors.Length; i++) {
+        for (int i = moulds.mouldList.Count; i < flavors.Length; i++)
+        {
             moulds.selectMouldID = i;
             moulds.SetInstantiate();
             moulds.operationMouldGo = moulds.curMouldGo;
@@ -59,7 +66,8 @@ public class CutFruitStage : PFStage {
             layer.GetChild(1).gameObject.SetActive(true);
             moulds.curMouldGo.transform.localScale = Singleton<PosMgr>.Instance.mouldPos[0].localScale;
         }
-        for (int i = 0; i < moulds.mouldList.Count; i++) {
+        for (int i = 0; i < moulds.mouldList.Count; i++)
+        {
             Transform mould = moulds.mouldList[i].transform;
             mould.SetParent(transitions.ConveyorPos[i].parent);
             mould.position = transitions.ConveyorPos[i].position;

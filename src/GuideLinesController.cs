@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 
-public enum FruitName {
+public enum FruitName
+{
     Kiwi,
     Banana,
     Apple,
@@ -20,7 +21,8 @@ public enum FruitName {
 /// along its peel lines first, the chocolate bar breaks into its pieces without a split, and the
 /// watermelon is turned until its skin comes off.
 /// </summary>
-public class GuideLinesController : MonoBehaviour {
+public class GuideLinesController : MonoBehaviour
+{
 
     public FruitName IFuiFruitName;
     // One per cut; the fruit is done once every one is used.
@@ -47,24 +49,31 @@ public class GuideLinesController : MonoBehaviour {
 
     // Leaves MoveDistance, IsBananaSecond and Chocolate alone: UiFruitDrag sets them as it switches
     // this object on, before Start.
-    protected virtual void Start() {
+    protected virtual void Start()
+    {
         cutFruitController = Singleton<CutFruitController>.Instance;
         HideGuideLine();
     }
 
-    public virtual void ShowFruitGuideLines(int index) {
+    public virtual void ShowFruitGuideLines(int index)
+    {
         GuideLineItemIndex = index;
         CutPosIndex = 0;
         IsInputUp = false;
         bananaDragDistance = 0;
         IsStart = true;
-        if (IFuiFruitName == FruitName.Banana && !IsBananaSecond) {
+        if (IFuiFruitName == FruitName.Banana && !IsBananaSecond)
+        {
             Show(PeelLines, cutFruitController.bananaIndex);
-        } else if (IFuiFruitName == FruitName.Watermelon) {
+        }
+        else if (IFuiFruitName == FruitName.Watermelon)
+        {
             RotateHint.SetActive(true);
             // Measures the turn from here on, now that the camera is still.
             Fruit.GetComponent<WatermelonDrag>().enabled = true;
-        } else {
+        }
+        else
+        {
             ShowGuideLine(index);
         }
     }
@@ -72,15 +81,18 @@ public class GuideLinesController : MonoBehaviour {
     /// <summary>
     /// Shows line index alone; past the last line none shows.
     /// </summary>
-    public virtual void ShowGuideLine(int index) {
+    public virtual void ShowGuideLine(int index)
+    {
         Show(PeelLines, -1);
         Show(GuideLines, index);
     }
 
-    public virtual void HideGuideLine() {
+    public virtual void HideGuideLine()
+    {
         Show(PeelLines, -1);
         Show(GuideLines, -1);
-        if (RotateHint != null) {
+        if (RotateHint != null)
+        {
             RotateHint.SetActive(false);
         }
     }
@@ -88,7 +100,8 @@ public class GuideLinesController : MonoBehaviour {
     /// <summary>
     /// The watermelon's skin is off and its flesh turned over: its cuts begin.
     /// </summary>
-    public void SetWatermelonGuiLine() {
+    public void SetWatermelonGuiLine()
+    {
         GuideLineItemIndex = 0;
         ShowGuideLine(0);
     }
@@ -97,21 +110,28 @@ public class GuideLinesController : MonoBehaviour {
     /// gos are the pieces of a split. Without pieces, a banana peel step or a chocolate break:
     /// by then GuideLineDrag has counted the peel step and hidden its line.
     /// </summary>
-    public virtual void SetGuideLineAndGo(GameObject[] gos) {
-        if (gos != null) {
-            foreach (var go in gos) {
+    public virtual void SetGuideLineAndGo(GameObject[] gos)
+    {
+        if (gos != null)
+        {
+            foreach (var go in gos)
+            {
                 go.transform.SetParent(cutFruitController.NewCutFruitParent);
-                if (go.name == "0") {
+                if (go.name == "0")
+                {
                     go.transform.DOMoveX(MoveDistance, 0.5f).SetEase(Ease.Linear);
                     MoveDistance += step;
                 }
             }
-        } else if (IFuiFruitName == FruitName.Banana && !IsBananaSecond) {
+        }
+        else if (IFuiFruitName == FruitName.Banana && !IsBananaSecond)
+        {
             if (bananaDragDistance < 1) return;
             bananaDragDistance = 0;
             // The banana's first children are its peel strips, in peel order.
             Fruit.transform.GetChild(cutFruitController.bananaIndex - 1).gameObject.SetActive(false);
-            if (cutFruitController.bananaIndex < PeelLines.Length) {
+            if (cutFruitController.bananaIndex < PeelLines.Length)
+            {
                 Show(PeelLines, cutFruitController.bananaIndex);
                 return;
             }
@@ -119,7 +139,9 @@ public class GuideLinesController : MonoBehaviour {
             GuideLineItemIndex = 0;
             ShowGuideLine(0);
             return;
-        } else {
+        }
+        else
+        {
             // The bar's children are its pieces: line i breaks off piece i. GuideLineDrag checks
             // CutPosIndex as soon as this returns.
             var piece = Fruit.transform.GetChild(GuideLineItemIndex).gameObject;
@@ -132,12 +154,15 @@ public class GuideLinesController : MonoBehaviour {
         ShowGuideLine(GuideLineItemIndex);
     }
 
-    GameObject Fruit {
+    GameObject Fruit
+    {
         get { return cutFruitController.GetComponent<UiFruitDrag>().Fruit; }
     }
 
-    static void Show(GameObject[] lines, int index) {
-        for (int i = 0; i < lines.Length; i++) {
+    static void Show(GameObject[] lines, int index)
+    {
+        for (int i = 0; i < lines.Length; i++)
+        {
             lines[i].SetActive(i == index);
         }
     }

@@ -6,7 +6,8 @@ using UnityEngine;
 /// The moulds: made when chosen, filled in turn at the front of the turntable, given their sticks
 /// on the conveyor and carried off to Freezing.
 /// </summary>
-public class MouldController : MonoBehaviour {
+public class MouldController : MonoBehaviour
+{
 
     public GameObject juiceEffect;
     public GameObject juiceEndEffect;
@@ -34,21 +35,26 @@ public class MouldController : MonoBehaviour {
     /// The chosen mould stands on the turntable with empty data. A fourth mould takes the place of
     /// the one at the front.
     /// </summary>
-    public void SetInstantiate() {
+    public void SetInstantiate()
+    {
         curMouldGo = Instantiate(mouldPrefabs[selectMouldID], Singleton<SelectMouldController>.Instance.MouldUpDownMachine.transform);
         curMouldGo.AddComponent<PopsicleData>();
         int index = mouldList.Count;
-        if (index == FruitSlots.childCount) {
+        if (index == FruitSlots.childCount)
+        {
             index = SelectMouldController.m_SelectMouldNumber % index;
             Destroy(mouldList[index]);
             mouldList[index] = curMouldGo;
-        } else {
+        }
+        else
+        {
             mouldList.Add(curMouldGo);
         }
         curMouldGo.GetComponent<Mould>().MouldIndex = index;
     }
 
-    public void SetMouldScale(float s = 1f) {
+    public void SetMouldScale(float s = 1f)
+    {
         operationMouldGo.transform.localScale = Singleton<PosMgr>.Instance.mouldPos[0].localScale * s;
     }
 
@@ -56,27 +62,32 @@ public class MouldController : MonoBehaviour {
     /// A syringe starts to pour: another juice into a mould already begun goes into a new layer.
     /// The mould's data counts its different juices.
     /// </summary>
-    public void SetOperatorLayer(Color color) {
+    public void SetOperatorLayer(Color color)
+    {
         var mould = operationMouldGo.GetComponent<Mould>();
         if (operatorIceGreamIndex >= mould.IceGream.Length) return;
         Transform layer = mould.IceGream[operatorIceGreamIndex].transform;
-        if (layer.localScale.y > 0 && !LayerColor(layer).Equals(color) && operatorIceGreamIndex < mould.IceGream.Length - 1) {
+        if (layer.localScale.y > 0 && !LayerColor(layer).Equals(color) && operatorIceGreamIndex < mould.IceGream.Length - 1)
+        {
             layer = mould.IceGream[++operatorIceGreamIndex].transform;
             layer.gameObject.SetActive(true);
         }
         layer.GetChild(0).GetComponent<Renderer>().material.color = color;
         layer.GetChild(1).GetComponent<Renderer>().material.color = color;
         var colors = new List<Color>();
-        for (int i = 0; i <= operatorIceGreamIndex; i++) {
+        for (int i = 0; i <= operatorIceGreamIndex; i++)
+        {
             Color c = LayerColor(mould.IceGream[i].transform);
-            if (!colors.Contains(c)) {
+            if (!colors.Contains(c))
+            {
                 colors.Add(c);
             }
         }
         operationMouldGo.GetComponent<PopsicleData>().SourceCount = colors.Count;
     }
 
-    static Color LayerColor(Transform layer) {
+    static Color LayerColor(Transform layer)
+    {
         return layer.GetChild(0).GetComponent<Renderer>().material.color;
     }
 
@@ -84,7 +95,8 @@ public class MouldController : MonoBehaviour {
     /// A mould is done: the next one in the list comes to the front. Once every mould is done, or
     /// no syringe has juice left, the syringes go and the fruit step begins.
     /// </summary>
-    public void GetOperatorMould() {
+    public void GetOperatorMould()
+    {
         var select = Singleton<SelectMouldController>.Instance;
         if (select.mouldOperatorType != MouldOperatorType.AddJuice) return;
         var syringes = Singleton<SyringesManager>.Instance;
@@ -92,12 +104,14 @@ public class MouldController : MonoBehaviour {
         operatorIceGreamIndex = 0;
         operationMouldGo = mouldList[(mouldList.IndexOf(operationMouldGo) + 1) % mouldList.Count];
         bool juiceLeft = false;
-        for (int i = 0; i < syringes.cutSyringesList.Count; i++) {
+        for (int i = 0; i < syringes.cutSyringesList.Count; i++)
+        {
             juiceLeft |= syringes.GetBlendShapeWeight(i, "汁液", 1) > 10;
         }
         if (juiceLeft && syringes.SyringesTurntableCount < mouldList.Count) return;
         StartCoroutine(syringes.HideSyringes());
-        foreach (var mould in mouldList) {
+        foreach (var mould in mouldList)
+        {
             mould.GetComponent<Mould>().SetFruitPos(FruitSlots);
         }
         select.mouldOperatorType = MouldOperatorType.AddFruit;
@@ -108,9 +122,11 @@ public class MouldController : MonoBehaviour {
     /// The dragged stick goes into the operation mould, in place of any stick before it. Once every
     /// mould has one, the stick OK shows too.
     /// </summary>
-    public void ShowStick() {
+    public void ShowStick()
+    {
         var mould = operationMouldGo.GetComponent<Mould>();
-        while (mould.StickParent.childCount > 0) {
+        while (mould.StickParent.childCount > 0)
+        {
             Transform old = mould.StickParent.GetChild(0);
             old.SetParent(null);
             Destroy(old.gameObject);
@@ -122,7 +138,8 @@ public class MouldController : MonoBehaviour {
         var sticks = Singleton<SelectStickController>.Instance;
         sticks.isInput = true;
         sticks.stickMoveGuide.SetActive(true);
-        if (mouldList.TrueForAll(m => m.GetComponent<Mould>().StickParent.childCount > 0)) {
+        if (mouldList.TrueForAll(m => m.GetComponent<Mould>().StickParent.childCount > 0))
+        {
             Singleton<CutFruitController>.Instance.UiController.ShowStickBtnEffect();
         }
     }
@@ -130,8 +147,10 @@ public class MouldController : MonoBehaviour {
     /// <summary>
     /// The moulds move on one place; the next one stands at the stick.
     /// </summary>
-    public void MouldTweenNext() {
-        foreach (var mould in mouldList) {
+    public void MouldTweenNext()
+    {
+        foreach (var mould in mouldList)
+        {
             mould.transform.DOMove(mould.transform.position + conveyorStep, 0.5f).SetEase(Ease.Linear);
         }
         operationMouldGo = mouldList[mouldList.IndexOf(operationMouldGo) + 1];
@@ -142,24 +161,30 @@ public class MouldController : MonoBehaviour {
     /// swipe and the stick OK lead here. instant (Cheat) puts them at the end of the ride at once
     /// and leaves moving on to its caller.
     /// </summary>
-    public void MouldTweenEnd(bool instant = false) {
+    public void MouldTweenEnd(bool instant = false)
+    {
         if (handedOver && !instant) return;
         bool riding = handedOver;
         handedOver = true;
         Tween ride = null;
-        foreach (var mould in mouldList) {
+        foreach (var mould in mouldList)
+        {
             Transform t = mould.transform;
             t.DOKill();
             if (riding) continue;
             float x = t.position.x + conveyorRide;
-            if (instant) {
+            if (instant)
+            {
                 t.position = new Vector3(x, t.position.y, t.position.z);
-            } else {
+            }
+            else
+            {
                 ride = t.DOMoveX(x, 2).SetEase(Ease.Linear);
             }
         }
         if (ride == null) return;
-        ride.OnComplete(() => {
+        ride.OnComplete(() =>
+        {
             var sticks = Singleton<SelectStickController>.Instance;
             sticks.SetConveyorBeltsMove(false);
             sticks.GetComponent<UiStickDrag>().BlendOver();

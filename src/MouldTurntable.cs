@@ -6,12 +6,14 @@ using UnityEngine;
 /// The turntable the moulds stand on: each turn brings the next slot to the front. Drops are
 /// refused while it turns.
 /// </summary>
-public class MouldTurntable : MonoBehaviour {
+public class MouldTurntable : MonoBehaviour
+{
 
     public float angle = 120;
     public float duration = 0.5f;
 
-    public IEnumerator TrRotate() {
+    public IEnumerator TrRotate()
+    {
         var select = Singleton<SelectMouldController>.Instance;
         select.IsMouldTurntabling = true;
         yield return transform.DORotate(new Vector3(0, angle, 0), duration).SetRelative().SetEase(Ease.Linear).WaitForCompletion();

@@ -4,11 +4,13 @@ using UnityEngine;
 /// Background music: plays one of its clips, looping.
 /// </summary>
 [RequireComponent(typeof(AudioSource))]
-public class PFBgm : MonoBehaviour {
+public class PFBgm : MonoBehaviour
+{
 
     public AudioClip[] clips;
 
-    public void Play(int index) {
+    public void Play(int index)
+    {
         AudioSource source = GetComponent<AudioSource>();
         source.clip = clips[index];
         source.loop = true;

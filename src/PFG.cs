@@ -5,7 +5,8 @@ using UnityEngine;
 /// The game: runs the stages in order, handing each stage's FinalData to the next one's SetData
 /// before its Initiate.
 /// </summary>
-public class PFG : MonoBehaviour {
+public class PFG : MonoBehaviour
+{
 
     public static PFG Ins { get; private set; }
 
@@ -18,19 +19,23 @@ public class PFG : MonoBehaviour {
 
     public PFStage CurrentStage { get; private set; }
 
-    void Awake() {
+    void Awake()
+    {
         Ins = this;
     }
 
-    void OnDestroy() {
-        if (Ins == this) {
+    void OnDestroy()
+    {
+        if (Ins == this)
+        {
             Ins = null;
         }
     }
 
     // Waits a frame: SoundMaster builds its object sounds in its Start, and the first stage
     // plays one at once.
-    IEnumerator Start() {
+    IEnumerator Start()
+    {
         yield return null;
         bgm.Play(0);
         StartStage(0, null);
@@ -40,14 +45,18 @@ public class PFG : MonoBehaviour {
     /// Ends the current stage and starts the next one with its data; after the last one the game
     /// goes back to the main scene.
     /// </summary>
-    public void NextStage() {
+    public void NextStage()
+    {
         PFStage from = CurrentStage;
         object data = from.FinalData;
         from.OnNextStage();
         int next = System.Array.IndexOf(stages, from) + 1;
-        if (next < stages.Length) {
+        if (next < stages.Length)
+        {
             StartStage(next, data);
-        } else {
+        }
+        else
+        {
             ui.GotoMainScene();
         }
     }
@@ -55,12 +64,14 @@ public class PFG : MonoBehaviour {
     /// <summary>
     /// Brings the current stage to its end state, then moves on.
     /// </summary>
-    public void Skip() {
+    public void Skip()
+    {
         CurrentStage.Skip();
         NextStage();
     }
 
-    void StartStage(int index, object data) {
+    void StartStage(int index, object data)
+    {
         PFStage stage = stages[index];
         stage.gameObject.SetActive(true);
         stage.enabled = true;

@@ -9,7 +9,8 @@ using UnityEngine;
 public delegate IEnumerator ProcedureAction();
 
 [System.Flags]
-public enum FsmProcState {
+public enum FsmProcState
+{
     None = 0,
     Running = 1,
     Success = 2,
@@ -21,9 +22,11 @@ public enum FsmProcState {
 /// machine: when one ends, the first rule registered for it whose states hold the end state
 /// starts the next; with no such rule the machine goes idle.
 /// </summary>
-public abstract class PFStage : MonoBehaviour {
+public abstract class PFStage : MonoBehaviour
+{
 
-    struct TransitionRule {
+    struct TransitionRule
+    {
         public ProcedureAction from, to;
         public FsmProcState states;
     }
@@ -44,21 +47,26 @@ public abstract class PFStage : MonoBehaviour {
 
     protected ProcedureAction DefaultProcedure { get; set; }
 
-    protected void AddTransitionRule(ProcedureAction from, ProcedureAction to, FsmProcState eStates = FsmProcState.Success | FsmProcState.Failure) {
+    protected void AddTransitionRule(ProcedureAction from, ProcedureAction to, FsmProcState eStates = FsmProcState.Success | FsmProcState.Failure)
+    {
         rules.Add(new TransitionRule { from = from, to = to, states = eStates });
     }
 
-    protected void StartStateMachine() {
-        if (DefaultProcedure == null) {
+    protected void StartStateMachine()
+    {
+        if (DefaultProcedure == null)
+        {
             Debug.LogError(StageName + ": no DefaultProcedure to start");
             return;
         }
         GoTo(DefaultProcedure);
     }
 
-    protected void StopStateMachine() {
+    protected void StopStateMachine()
+    {
         generation++;
-        if (runner != null) {
+        if (runner != null)
+        {
             StopCoroutine(runner);
             runner = null;
         }
@@ -67,7 +75,8 @@ public abstract class PFStage : MonoBehaviour {
     /// <summary>
     /// Leaves the running procedure without firing its rules and starts target in its place.
     /// </summary>
-    protected void GoTo(ProcedureAction target) {
+    protected void GoTo(ProcedureAction target)
+    {
         StopStateMachine();
         runner = StartCoroutine(Run(target, generation));
     }
@@ -75,56 +84,74 @@ public abstract class PFStage : MonoBehaviour {
     /// <summary>
     /// Asks PFG to end the current stage and start the next one.
     /// </summary>
-    public void NextStage() {
+    public void NextStage()
+    {
         PFG.Ins.NextStage();
     }
 
-    public virtual void OnNextStage() {
+    public virtual void OnNextStage()
+    {
         StopStateMachine();
     }
 
     // Nested enumerators are stepped here rather than handed to the engine, so a stop ends the
     // whole tree and a state yielded at any depth reaches the machine.
-    IEnumerator Run(ProcedureAction procedure, int gen) {
-        while (procedure != null) {
+    IEnumerator Run(ProcedureAction procedure, int gen)
+    {
+        while (procedure != null)
+        {
             var stack = new Stack<IEnumerator>();
             stack.Push(procedure());
             FsmProcState end = FsmProcState.Success;
-            while (stack.Count > 0) {
+            while (stack.Count > 0)
+            {
                 bool moved;
-                try {
+                try
+                {
                     moved = stack.Peek().MoveNext();
-                } catch (System.Exception e) {
+                }
+                catch (System.Exception e)
+                {
                     Debug.LogException(e);
                     end = FsmProcState.Failure;
                     break;
                 }
-                if (gen != generation) {
+                if (gen != generation)
+                {
                     Dispose(stack);
                     yield break;
                 }
-                if (!moved) {
+                if (!moved)
+                {
                     stack.Pop();
                     continue;
                 }
                 object current = stack.Peek().Current;
-                if (current is IEnumerator nested) {
+                if (current is IEnumerator nested)
+                {
                     stack.Push(nested);
-                } else if (current is FsmProcState state) {
-                    if ((state & (FsmProcState.Success | FsmProcState.Failure)) != 0) {
+                }
+                else if (current is FsmProcState state)
+                {
+                    if ((state & (FsmProcState.Success | FsmProcState.Failure)) != 0)
+                    {
                         end = state;
                         break;
                     }
                     yield return null;
-                } else {
+                }
+                else
+                {
                     yield return current;
                 }
             }
             Dispose(stack);
             ProcedureAction from = procedure;
             procedure = null;
-            foreach (var rule in rules) {
-                if (rule.from.Equals(from) && (rule.states & end) != 0) {
+            foreach (var rule in rules)
+            {
+                if (rule.from.Equals(from) && (rule.states & end) != 0)
+                {
                     procedure = rule.to;
                     break;
                 }
@@ -133,8 +160,10 @@ public abstract class PFStage : MonoBehaviour {
         runner = null;
     }
 
-    static void Dispose(Stack<IEnumerator> stack) {
-        while (stack.Count > 0) {
+    static void Dispose(Stack<IEnumerator> stack)
+    {
+        while (stack.Count > 0)
+        {
             (stack.Pop() as System.IDisposable)?.Dispose();
         }
     }

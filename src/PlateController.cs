@@ -6,7 +6,8 @@ using UnityEngine.EventSystems;
 /// The plates by the board: each chosen fruit fills the next plate with its pieces. In the fruit
 /// step the player drags the pieces into the moulds, three to a mould.
 /// </summary>
-public class PlateController : Singleton<PlateController>, IPointerDownHandler, IDragHandler, IPointerUpHandler {
+public class PlateController : Singleton<PlateController>, IPointerDownHandler, IDragHandler, IPointerUpHandler
+{
 
     // A plate piece per belt item, named as the fruit.
     public GameObject[] PiecePrefabs;
@@ -19,16 +20,19 @@ public class PlateController : Singleton<PlateController>, IPointerDownHandler, 
     Vector3 offset;
     float depth;
 
-    public void SetFruitPerfabsInPlates(int itemId) {
+    public void SetFruitPerfabsInPlates(int itemId)
+    {
         if (plateCount == Plates.Length) return;
         Transform plate = Plates[plateCount++];
-        for (int i = 0; i < plate.childCount; i++) {
+        for (int i = 0; i < plate.childCount; i++)
+        {
             var go = Instantiate(PiecePrefabs[itemId], plate.GetChild(i));
             go.name = PiecePrefabs[itemId].name;
         }
     }
 
-    public void OnPointerDown(PointerEventData eventData) {
+    public void OnPointerDown(PointerEventData eventData)
+    {
         piece = null;
         GameObject hit = eventData.pointerCurrentRaycast.gameObject;
         if (Singleton<SelectMouldController>.Instance.mouldOperatorType != MouldOperatorType.AddFruit || hit == gameObject) return;
@@ -38,8 +42,10 @@ public class PlateController : Singleton<PlateController>, IPointerDownHandler, 
         offset = piece.position - PointerAt(eventData.position);
     }
 
-    public void OnDrag(PointerEventData eventData) {
-        if (piece != null) {
+    public void OnDrag(PointerEventData eventData)
+    {
+        if (piece != null)
+        {
             piece.position = PointerAt(eventData.position) + offset;
         }
     }
@@ -49,20 +55,25 @@ public class PlateController : Singleton<PlateController>, IPointerDownHandler, 
     /// slot free, the piece stays in the mould, whose data lists each of its fruits once; else it
     /// goes back to its plate.
     /// </summary>
-    public void OnPointerUp(PointerEventData eventData) {
+    public void OnPointerUp(PointerEventData eventData)
+    {
         if (piece == null) return;
         var select = Singleton<SelectMouldController>.Instance;
         var moulds = select.IMouldController;
         Mould mould = null;
-        foreach (var hit in Physics.RaycastAll(Camera.main.ScreenPointToRay(eventData.position))) {
-            for (int i = 0; i < moulds.mouldList.Count; i++) {
-                if (hit.transform == moulds.FruitSlots.GetChild(i)) {
+        foreach (var hit in Physics.RaycastAll(Camera.main.ScreenPointToRay(eventData.position)))
+        {
+            for (int i = 0; i < moulds.mouldList.Count; i++)
+            {
+                if (hit.transform == moulds.FruitSlots.GetChild(i))
+                {
                     mould = moulds.mouldList[i].GetComponent<Mould>();
                 }
             }
         }
         Transform fruitParent = mould != null ? mould.FruitParent.transform : null;
-        if (mould == null || fruitParent.childCount == mould.FruitPos.Count) {
+        if (mould == null || fruitParent.childCount == mould.FruitPos.Count)
+        {
             piece.DOLocalMove(Vector3.zero, 0.3f);
             piece = null;
             return;
@@ -70,19 +81,22 @@ public class PlateController : Singleton<PlateController>, IPointerDownHandler, 
         piece.SetParent(fruitParent);
         piece.position = mould.FruitPos[fruitParent.childCount - 1].position;
         var data = mould.GetComponent<PopsicleData>();
-        if (!data.Fruits.Contains(piece.name)) {
+        if (!data.Fruits.Contains(piece.name))
+        {
             data.Fruits.Add(piece.name);
         }
         piece = null;
         placed++;
-        SelectMouldController.m_mouldAddFruitCount = moulds.mouldList.FindAll(m => {
+        SelectMouldController.m_mouldAddFruitCount = moulds.mouldList.FindAll(m =>
+        {
             var full = m.GetComponent<Mould>();
             return full.FruitParent.transform.childCount == full.FruitPos.Count;
         }).Count;
         Singleton<CutFruitController>.Instance.UiController.ShowPickUpBtnEffect(true, placed);
     }
 
-    Vector3 PointerAt(Vector2 screen) {
+    Vector3 PointerAt(Vector2 screen)
+    {
         return Camera.main.ScreenToWorldPoint(new Vector3(screen.x, screen.y, depth));
     }
 }

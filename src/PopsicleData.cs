@@ -4,12 +4,14 @@ using UnityEngine;
 /// <summary>
 /// What a popsicle is made of: how many source juices went in and which fruits.
 /// </summary>
-public class PopsicleData : MonoBehaviour {
+public class PopsicleData : MonoBehaviour
+{
 
     public int SourceCount = 1;
     public List<string> Fruits = new List<string>();
 
-    public void CopyTo(PopsicleData target) {
+    public void CopyTo(PopsicleData target)
+    {
         target.SourceCount = SourceCount;
         target.Fruits = new List<string>(Fruits);
     }

@@ -5,7 +5,8 @@ using UnityEngine;
 /// Scene anchors: where a chosen mould goes, where a syringe waits to suck, where the syringes
 /// stand by the moulds to pour.
 /// </summary>
-public class PosMgr : Singleton<PosMgr> {
+public class PosMgr : Singleton<PosMgr>
+{
 
     public Transform[] mouldPos;
     public Transform suckJuiceSyringesShowPos;
@@ -14,8 +15,10 @@ public class PosMgr : Singleton<PosMgr> {
     /// <summary>
     /// Syringe i stands at pour anchor i, which is also where it goes back to after a pour.
     /// </summary>
-    public void SetTargetPos(List<Transform> syringes) {
-        for (int i = 0; i < syringes.Count; i++) {
+    public void SetTargetPos(List<Transform> syringes)
+    {
+        for (int i = 0; i < syringes.Count; i++)
+        {
             syringes[i].position = syringesPourPos[i].position;
             syringes[i].rotation = syringesPourPos[i].rotation;
             syringes[i].GetComponent<SyringesInput>().SetOriginPos(syringesPourPos[i]);

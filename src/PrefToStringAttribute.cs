@@ -4,5 +4,6 @@ using UnityEngine;
 /// Marks a scene reference for the editor; it does nothing at run time.
 /// </summary>
 [System.AttributeUsage(System.AttributeTargets.Field)]
-public class PrefToStringAttribute : PropertyAttribute {
+public class PrefToStringAttribute : PropertyAttribute
+{
 }

@@ -6,25 +6,32 @@ using UnityEngine.SceneManagement;
 /// Loads a scene by name in the background; a second request while one loads is ignored. With a
 /// loadingScene set, the loading scene is shown first and the requested scene loads from there.
 /// </summary>
-public class SceneLoader : MonoBehaviour {
+public class SceneLoader : MonoBehaviour
+{
 
     public string loadingScene;
 
     AsyncOperation loading;
 
-    public void LoadSceneName(string sceneName) {
-        if (loading != null) {
+    public void LoadSceneName(string sceneName)
+    {
+        if (loading != null)
+        {
             return;
         }
-        if (string.IsNullOrEmpty(loadingScene)) {
+        if (string.IsNullOrEmpty(loadingScene))
+        {
             loading = SceneManager.LoadSceneAsync(sceneName);
-        } else {
+        }
+        else
+        {
             StartCoroutine(LoadThroughLoadingScene(sceneName));
         }
     }
 
     // Kept across the first load, so it can ask for the requested scene once the loading scene is in.
-    IEnumerator LoadThroughLoadingScene(string sceneName) {
+    IEnumerator LoadThroughLoadingScene(string sceneName)
+    {
         DontDestroyOnLoad(gameObject);
         loading = SceneManager.LoadSceneAsync(loadingScene);
         yield return loading;

@@ -1,6 +1,7 @@
 using UnityEngine;
 
-public enum MouldOperatorType {
+public enum MouldOperatorType
+{
     AddJuice,
     AddFruit,
     AddStick
@@ -10,7 +11,8 @@ public enum MouldOperatorType {
 /// The mould step: the moulds chosen onto the turntable, the pour, and the flags the syringes and
 /// the turntable share.
 /// </summary>
-public class SelectMouldController : Singleton<SelectMouldController> {
+public class SelectMouldController : Singleton<SelectMouldController>
+{
 
     /// <summary>
     /// Moulds put on the turntable, and moulds whose fruit slots are all filled; OnDestroy resets
@@ -36,7 +38,8 @@ public class SelectMouldController : Singleton<SelectMouldController> {
     /// The mould OK: the syringes stand by the turntable, and the pour starts with the mould at
     /// the front.
     /// </summary>
-    public void ShowSyringes() {
+    public void ShowSyringes()
+    {
         Singleton<SyringesManager>.Instance.ShowSyringes(true);
         IMouldController.operationMouldGo = IMouldController.mouldList[m_SelectMouldNumber % IMouldController.mouldList.Count];
         IMouldController.operatorIceGreamIndex = 0;
@@ -44,7 +47,8 @@ public class SelectMouldController : Singleton<SelectMouldController> {
         IsGuideTimer = true;
     }
 
-    protected override void OnDestroy() {
+    protected override void OnDestroy()
+    {
         base.OnDestroy();
         m_SelectMouldNumber = 0;
         m_mouldAddFruitCount = 0;

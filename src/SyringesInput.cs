@@ -7,7 +7,8 @@ using UnityEngine.EventSystems;
 /// A syringe the player drags. Before the moulds it is dropped on a juice bowl of the tray and
 /// sucks it; with the moulds it is dragged into the operation mould and pours while held there.
 /// </summary>
-public class SyringesInput : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUpHandler {
+public class SyringesInput : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUpHandler
+{
 
     public Color color;
     // Juice poured a second, in blend-shape weight: a full syringe holds 99.
@@ -20,15 +21,18 @@ public class SyringesInput : MonoBehaviour, IPointerDownHandler, IDragHandler, I
     float depth;
     Vector3 offset;
 
-    static SyringesManager Manager {
+    static SyringesManager Manager
+    {
         get { return Singleton<SyringesManager>.Instance; }
     }
 
-    public void SetOriginPos(Transform t) {
+    public void SetOriginPos(Transform t)
+    {
         origin = t;
     }
 
-    public void CurrentSyringesReturnOriginPos() {
+    public void CurrentSyringesReturnOriginPos()
+    {
         transform.DOMove(origin.position, 0.3f).SetEase(Ease.Linear);
     }
 
@@ -36,7 +40,8 @@ public class SyringesInput : MonoBehaviour, IPointerDownHandler, IDragHandler, I
     /// Not while one is lifting away or draining, nor once this one has sucked; with the moulds,
     /// not when empty.
     /// </summary>
-    public void OnPointerDown(PointerEventData eventData) {
+    public void OnPointerDown(PointerEventData eventData)
+    {
         var manager = Manager;
         if (manager.curSyrinesIsHide || manager.GetStartLoser()) return;
         if (!SyringesManager.m_IsChooseMould && manager.isSuck) return;
@@ -49,21 +54,26 @@ public class SyringesInput : MonoBehaviour, IPointerDownHandler, IDragHandler, I
         offset = transform.position - PointerAt(eventData.position);
     }
 
-    public void OnDrag(PointerEventData eventData) {
-        if (held && !pouring) {
+    public void OnDrag(PointerEventData eventData)
+    {
+        if (held && !pouring)
+        {
             transform.position = PointerAt(eventData.position) + offset;
         }
     }
 
-    public void OnPointerUp(PointerEventData eventData) {
+    public void OnPointerUp(PointerEventData eventData)
+    {
         if (!held) return;
         held = false;
-        if (pouring) {
+        if (pouring)
+        {
             StopPour();
             return;
         }
         int k = SyringesManager.m_IsChooseMould ? -1 : BowlAt(eventData.position);
-        if (k < 0) {
+        if (k < 0)
+        {
             CurrentSyringesReturnOriginPos();
             return;
         }
@@ -80,7 +90,8 @@ public class SyringesInput : MonoBehaviour, IPointerDownHandler, IDragHandler, I
     /// The tip has reached the mould: the syringe stays there and pours into the mould's layer of
     /// its juice while the finger holds it.
     /// </summary>
-    public void SyringesEnter() {
+    public void SyringesEnter()
+    {
         if (!held || pouring) return;
         pouring = true;
         var manager = Manager;
@@ -98,8 +109,10 @@ public class SyringesInput : MonoBehaviour, IPointerDownHandler, IDragHandler, I
     }
 
     // Below 10 the manager drains the rest on its own.
-    void Update() {
-        if (pouring && !Manager.GetStartLoser()) {
+    void Update()
+    {
+        if (pouring && !Manager.GetStartLoser())
+        {
             Manager.CalculateBlendShapeWeight(Manager.syringesID, -pourSpeed * Time.deltaTime);
         }
     }
@@ -107,7 +120,8 @@ public class SyringesInput : MonoBehaviour, IPointerDownHandler, IDragHandler, I
     /// <summary>
     /// The syringe has emptied: the stream stops and the mould shows its end splash.
     /// </summary>
-    public void SetEffectShow() {
+    public void SetEffectShow()
+    {
         pouring = false;
         held = false;
         Manager.HideSyringesEffect();
@@ -118,7 +132,8 @@ public class SyringesInput : MonoBehaviour, IPointerDownHandler, IDragHandler, I
         layer.GetChild(layer.childCount - 1).gameObject.SetActive(true);
     }
 
-    void StopPour() {
+    void StopPour()
+    {
         pouring = false;
         var manager = Manager;
         Singleton<SelectMouldController>.Instance.IMouldController.operationMouldGo.GetComponent<Mould>().SetIceGreamPauseTimer(false);
@@ -127,11 +142,14 @@ public class SyringesInput : MonoBehaviour, IPointerDownHandler, IDragHandler, I
     }
 
     // The tray bowl under the pointer that no syringe has sucked yet, else -1.
-    int BowlAt(Vector2 screen) {
-        foreach (var hit in Physics.RaycastAll(Camera.main.ScreenPointToRay(screen))) {
+    int BowlAt(Vector2 screen)
+    {
+        foreach (var hit in Physics.RaycastAll(Camera.main.ScreenPointToRay(screen)))
+        {
             int k = System.Array.IndexOf(Tray.Bowls, hit.collider.GetComponentInParent<SourceBowl>());
             if (k < 0) continue;
-            foreach (var syringe in Manager.cutSyringesList) {
+            foreach (var syringe in Manager.cutSyringesList)
+            {
                 if (syringe.GetComponent<SyringesInput>().bowl == k) return -1;
             }
             return k;
@@ -139,11 +157,13 @@ public class SyringesInput : MonoBehaviour, IPointerDownHandler, IDragHandler, I
         return -1;
     }
 
-    static TrayManager Tray {
+    static TrayManager Tray
+    {
         get { return Singleton<CutFruitController>.Instance.GetComponent<TransitionsAnimController>().TrayGo.GetComponent<TrayManager>(); }
     }
 
-    Vector3 PointerAt(Vector2 screen) {
+    Vector3 PointerAt(Vector2 screen)
+    {
         return Camera.main.ScreenToWorldPoint(new Vector3(screen.x, screen.y, depth));
     }
 }

@@ -5,7 +5,8 @@ using UnityEngine;
 /// Moves the module from step to step: from the syringes to the cutting board, and from the moulds
 /// to the stick station.
 /// </summary>
-public class TransitionsAnimController : MonoBehaviour {
+public class TransitionsAnimController : MonoBehaviour
+{
 
     public CharMiaomiao Miaomiao;
     public GameObject TrayGo;
@@ -20,7 +21,8 @@ public class TransitionsAnimController : MonoBehaviour {
     /// <summary>
     /// The tray swaps its emptied juice bowls for the fruit plates and the belt brings the fruit.
     /// </summary>
-    public void StartCutFruit() {
+    public void StartCutFruit()
+    {
         TrayGo.GetComponent<TrayManager>().SetBowlsEnable();
         GetComponent<UiFruitDrag>().Init();
         PFG.Ins.ui.belt.SetDataSource(GetComponent<CutFruitController>().FruitUiPrefabs);
@@ -33,10 +35,13 @@ public class TransitionsAnimController : MonoBehaviour {
     /// The camera has reached the stick station: under the cover the moulds go from the turntable
     /// onto the conveyor, the first at the stick, then the stick step opens.
     /// </summary>
-    public void SelectMouldComplete() {
-        Singleton<ControlUV>.Instance.StartAnima(UVAnimaType.In, () => {
+    public void SelectMouldComplete()
+    {
+        Singleton<ControlUV>.Instance.StartAnima(UVAnimaType.In, () =>
+        {
             var moulds = Singleton<SelectMouldController>.Instance.IMouldController;
-            for (int i = 0; i < moulds.mouldList.Count; i++) {
+            for (int i = 0; i < moulds.mouldList.Count; i++)
+            {
                 Transform mould = moulds.mouldList[i].transform;
                 mould.DOKill();
                 mould.SetParent(ConveyorPos[i].parent);
