@@ -66,14 +66,7 @@ public class CutFruitStage : PFStage
             layer.GetChild(1).gameObject.SetActive(true);
             moulds.curMouldGo.transform.localScale = Singleton<PosMgr>.Instance.mouldPos[0].localScale;
         }
-        for (int i = 0; i < moulds.mouldList.Count; i++)
-        {
-            Transform mould = moulds.mouldList[i].transform;
-            mould.SetParent(transitions.ConveyorPos[i].parent);
-            mould.position = transitions.ConveyorPos[i].position;
-            mould.rotation = transitions.ConveyorPos[i].rotation;
-        }
-        moulds.operationMouldGo = moulds.mouldList[0];
+        transitions.MouldsToConveyor();
         Singleton<SelectMouldController>.Instance.mouldOperatorType = MouldOperatorType.AddStick;
         Singleton<SyringesManager>.Instance.ShowSyringes(false);
         transitions.Miaomiao.HideAndSetPosToStick();

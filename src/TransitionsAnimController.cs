@@ -39,17 +39,25 @@ public class TransitionsAnimController : MonoBehaviour
     {
         Singleton<ControlUV>.Instance.StartAnima(UVAnimaType.In, () =>
         {
-            var moulds = Singleton<SelectMouldController>.Instance.IMouldController;
-            for (int i = 0; i < moulds.mouldList.Count; i++)
-            {
-                Transform mould = moulds.mouldList[i].transform;
-                mould.DOKill();
-                mould.SetParent(ConveyorPos[i].parent);
-                mould.position = ConveyorPos[i].position;
-                mould.rotation = ConveyorPos[i].rotation;
-            }
-            moulds.operationMouldGo = moulds.mouldList[0];
+            MouldsToConveyor();
             Singleton<SelectStickController>.Instance.SelectStickComplete();
         });
+    }
+
+    /// <summary>
+    /// The moulds go from the turntable onto the conveyor, the first at the stick.
+    /// </summary>
+    public void MouldsToConveyor()
+    {
+        var moulds = Singleton<SelectMouldController>.Instance.IMouldController;
+        for (int i = 0; i < moulds.mouldList.Count; i++)
+        {
+            Transform mould = moulds.mouldList[i].transform;
+            mould.DOKill();
+            mould.SetParent(ConveyorPos[i].parent);
+            mould.position = ConveyorPos[i].position;
+            mould.rotation = ConveyorPos[i].rotation;
+        }
+        moulds.operationMouldGo = moulds.mouldList[0];
     }
 }
