@@ -454,6 +454,8 @@ public class BlenderMachine : MonoBehaviour, IPointerDownHandler, IPointerUpHand
             runAudio.volume = 0;
             runAudio.loop = true;
             runAudio.Play();
+            // Kills a fade-out still running, so its end does not stop this run.
+            runAudio.DOKill();
             runAudio.DOFade(1, 1);
 
             // The water colour fade runs only on the first press of a bowl.

@@ -170,6 +170,7 @@ public class CharBuyer : MonoBehaviour
         // Any name other than the three tested shows niceFx.
         GameObject target = null;
         if (effectName == "bad") {
+            target = awfulFx;
         } else if (effectName == "hot") {
             target = hotFx;
         } else if (effectName == "disappoint") {

@@ -47,7 +47,11 @@ public class CoinScale : MonoBehaviour
         if (dragReminder >= targetDragReminder)
         {
             ResetClock();
-            // Needs at least one added coin, because an empty list makes index 0 out of range.
+            // With no coin to pulse the clock just starts again.
+            if (coins.Count == 0)
+            {
+                return;
+            }
             currentCoin = coins[UnityEngine.Random.Range(0, coins.Count)];
             // Two grow and shrink cycles of 0.5 s each, 2 s in all.
             var sequence = DOTween.Sequence();

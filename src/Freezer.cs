@@ -224,8 +224,9 @@ public class Freezer : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDragH
         else if (FreezeCompleted)
         {
             //内部制冷效果透明度
-            Progress -= Time.deltaTime * 0.02f;
-            // After completion Progress falls by 0.02 per second, so full frost fades in 50 s.
+            Progress = Mathf.Max(0, Progress - Time.deltaTime * 0.02f);
+            // After completion Progress falls by 0.02 per second, so full frost fades in 50 s and
+            // stays at 0.
             UpdateFxTransparency(Progress);
         }
     }

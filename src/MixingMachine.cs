@@ -152,6 +152,8 @@ public class MixingMachine : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
         runAudio.volume = 0f;
         runAudio.loop = true;
         runAudio.Play();
+        // Kills a fade-out still running, so its end does not stop this run.
+        runAudio.DOKill();
         runAudio.DOFade(1f, 1f);
         anim.SetTrigger("start");
         // Indexed by press count. A press beyond the number of listed entries would overrun the

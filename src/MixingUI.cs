@@ -28,8 +28,11 @@ public class MixingUI : MonoBehaviour
 
 	public void ShowOkButton(bool highlight)
     {
-        if (!currentBtn.activeInHierarchy)
+        // A button still shrinking from HideOkButton counts as hidden: its shrink is killed, so its
+        // end no longer deactivates the button.
+        if (!currentBtn.activeInHierarchy || !currentBtn.GetComponent<Button>().enabled)
         {
+			currentBtn.transform.DOKill();
 			currentBtn.GetComponent<Button>().enabled = true;
             currentBtn.gameObject.SetActive(true);
 			// Pops in from zero scale with overshoot; this only happens when the button was

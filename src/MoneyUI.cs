@@ -21,6 +21,9 @@ public class MoneyUI : MonoBehaviour
 
     Vector2 changeTextOriginPos;
 
+    // The amount the last shown change was measured to; the text field catches up a second later.
+    int shownMoney;
+
     /// <summary>
     /// Always restarts the fade from fully transparent, so calling Show while already visible makes
     /// the display blink out and fade back in over 0.8 seconds.
@@ -29,6 +32,8 @@ public class MoneyUI : MonoBehaviour
     {
         gameObject.SetActive(true);
         CanvasGroup cavGrp = GetComponent<CanvasGroup>();
+        // Kills a fade-out still running, so its end does not deactivate the display.
+        cavGrp.DOKill();
         cavGrp.alpha = 0;
         cavGrp.DOFade(1, 0.8f);
     }
@@ -51,9 +56,8 @@ public class MoneyUI : MonoBehaviour
     {
         // Records the change label's resting position once, before any change animation moves it.
         this.changeTextOriginPos = this.changeText.GetComponent<RectTransform>().anchoredPosition;
+        this.shownMoney = PFG.Ins.store.Money;
         this.textfield.text = PFG.Ins.store.Money.ToString();
-        // The text field also serves as the last shown amount, since UpdateMoney parses it back to
-        // work out the difference.
         GNotify.GAME.Watch("gnr_money_change", UpdateMoney);
         CanvasGroup cavGrp = GetComponent<CanvasGroup>();
         cavGrp.alpha = 0;
@@ -62,8 +66,7 @@ public class MoneyUI : MonoBehaviour
 
     void UpdateMoney()
     {
-        // The field must always hold a plain integer, or int.Parse throws here.
-        var prevMoney = int.Parse(textfield.text);
+        var prevMoney = shownMoney;
         var moneyChange = PFG.Ins.store.Money - prevMoney;
         if (moneyChange != 0)
         {
@@ -82,6 +85,7 @@ public class MoneyUI : MonoBehaviour
             // visible change reports the whole difference since the last update.
             if (cavGrp.alpha > 0)
             {
+                shownMoney = PFG.Ins.store.Money;
                 if (moneyChange > 0)
                     addFx.Play();
                 else

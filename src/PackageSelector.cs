@@ -75,6 +75,8 @@ public class PackageSelector : MonoBehaviour, IPointerDownHandler {
 
         overlayCamera.gameObject.SetActive(false);
 
+        // Kills a slide-in still running, so its end does not set CanMove while hidden.
+        transform.DOKill();
         transform.DOMove(originPosition + hideOffset, 0.5f);
         // Activated so the fade-out runs even if the canvas was off.
         uiCanvas.gameObject.SetActive(true);

@@ -66,19 +66,16 @@ public class PopsicleDragDrop : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 
             RaycastHit hit;
             // Layer mask 2 is the bit for layer 1, so only colliders on that layer count as drop
-            // targets.
-            if (Physics.Raycast(ray, out hit, 10f, 2))
+            // targets; a drop on any other of them sends the popsicle back too.
+            if (Physics.Raycast(ray, out hit, 10f, 2) && hit.collider.gameObject == this.targetPlate.gameObject) //放到平台了
             {
-                if (hit.collider.gameObject == this.targetPlate.gameObject) //放到平台了
+                // PopIndex is read before AddPopsicle increments it, so finalData keeps plate
+                // slot order.
+                finalData[targetPlate.PopIndex] = selectedMold;
+                targetPlate.AddPopsicle(selectedMold);
+                if (targetPlate.PopIndex >= molds.Length)
                 {
-                    // PopIndex is read before AddPopsicle increments it, so finalData keeps plate
-                    // slot order.
-                    finalData[targetPlate.PopIndex] = selectedMold;
-                    targetPlate.AddPopsicle(selectedMold);
-                    if (targetPlate.PopIndex >= molds.Length)
-                    {
-                        this.Completed = true;
-                    }
+                    this.Completed = true;
                 }
             }
             else  //放回

@@ -19,6 +19,7 @@ public class SourceBowl : MonoBehaviour
 	void Awake()
 	{
 		initPosition = fluid.transform.localPosition;
+		curPos = initPosition;
 		rend = fluid.GetComponent<Renderer>();
 	}
 

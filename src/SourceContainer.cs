@@ -161,19 +161,16 @@ public class SourceContainer : MonoBehaviour
 
         for (int i = 0; i < fluids.Length; i++)
         {
-            // The rotation tween starts inside this check, so with every bowl already at scale 1
-            // the disk does not turn.
             if (bowlScales[i] != 1)
             {
                 // Scale back
                 var ti = i;
                 DOTween.To(() => bowlScales[ti], (val) => bowlScales[ti] = val, 1, 0.5f);
-
-                // One rotation tween is started per enlarged bowl; all head to the same 90 degree
-                // target.
-                var anim = DOTween.To(() => rotation, (val) => rotation = val, new Vector3(0, 90, 0), duration);
             }
         }
+
+        // One rotation tween turns the disk back to 90 degrees, whichever bowls were enlarged.
+        var anim = DOTween.To(() => rotation, (val) => rotation = val, new Vector3(0, 90, 0), duration);
     }
 
     public void GoToFinalPosition()

@@ -47,7 +47,7 @@ public class SpinGestureDetection : MonoBehaviour {
 	float radiusInScreenSpace;
 	// the angle of the pivot to the finger when finger was pressed
 	float angle;
-	// the z value of the rotation when finger was pressed
+	// the angle about rotationAxis when finger was pressed
 	float initZ;
 
 	// the angle of the pivot to the finger in the last frame
@@ -103,8 +103,8 @@ public class SpinGestureDetection : MonoBehaviour {
 		// previous drag.
 		lastAngle = angle;
 
-		// record the z value of current rotation
-		initZ = transform.rotation.eulerAngles.z;
+		// record the current angle about the chosen axis, as ApplyRotation replaces it
+		initZ = AxisAngle();
 
 		// With a limit, the pop-up scale is skipped once Rotation already sits at maxRotation,
 		// because Update releases that press on its first frame.
@@ -162,7 +162,9 @@ public class SpinGestureDetection : MonoBehaviour {
 		// reference is re-based instead of turning. Radius 100 px gives a 20 px dead zone.
 		if (tapToCenter.magnitude < radiusInScreenSpace*0.2f) {
 			angle = Mathf.Atan2(tapToCenter.y, tapToCenter.x) * Mathf.Rad2Deg;
-			initZ = transform.rotation.eulerAngles.z;
+			initZ = AxisAngle();
+			// Re-based too, so the first move out of the dead zone is measured from here.
+			lastAngle = angle;
 			return;
 		}
 
@@ -219,7 +221,7 @@ public class SpinGestureDetection : MonoBehaviour {
 				// forward drag starts from here without a jump. Rotates reports only these reverse
 				// moves.
 				angle = currentAngle;
-				initZ = transform.rotation.eulerAngles.z;
+				initZ = AxisAngle();
 
 				if (Rotates != null)
 					Rotates.Invoke(this, new SpinEventArgs(currentAngle - lastAngle));
@@ -234,6 +236,14 @@ public class SpinGestureDetection : MonoBehaviour {
 		{
 			OnPointerUp(null);
 		}
+	}
+
+	/// <summary>
+	/// The Euler angle about rotationAxis, read from local or world rotation per doLocalRotation.
+	/// </summary>
+	float AxisAngle() {
+		Vector3 euler = doLocalRotation ? transform.localRotation.eulerAngles : transform.rotation.eulerAngles;
+		return rotationAxis == Axis.X ? euler.x : rotationAxis == Axis.Y ? euler.y : euler.z;
 	}
 
 	/// <summary>

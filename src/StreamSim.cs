@@ -82,9 +82,11 @@ public class StreamSim : MonoBehaviour {
 		goP.transform.SetParent (transform);
 
 		StreamSimCurve sp = goP.GetComponent<StreamSimCurve> ();
-		// Disabling the particle, for example at its last waypoint, re-enqueues it.
+		// Deactivating the particle itself, for example at its last waypoint, re-enqueues it; one
+		// disabled with the emitter is still in flight and stays out of the pool.
 		sp.onDisable += delegate(object obj, System.EventArgs evt) {
-			pool.Enqueue(obj as StreamSimChild);
+			if (!(obj as StreamSimChild).gameObject.activeSelf)
+				pool.Enqueue(obj as StreamSimChild);
 		};
 
 		return sp;

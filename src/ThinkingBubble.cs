@@ -50,6 +50,11 @@ public class ThinkingBubble : MonoBehaviour
         if (fruits.Length == 0)
             return;
         gameObject.SetActive(true);
+        // Hides what an earlier display left showing, so only its first fruit comes up.
+        foreach (var fruit in fruits)
+        {
+            fruit.SetActive(false);
+        }
         StartCoroutine(DisplayCoroutine());
     }
     /// <summary>

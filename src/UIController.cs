@@ -140,8 +140,7 @@ public class UIController : MonoBehaviour
         {
             MouldOkBtn.transform.GetChild(j).gameObject.SetActive(true);
         }
-        // This adds a listener on each call and the click handler detaches from StickOkbtn, not
-        // MouldOkBtn, so a second call can leave two listeners on the mould button.
+        // The click handler detaches itself, so each show leaves one listener on the mould button.
         EventTriggerListener.Get(MouldOkBtn).onClick += OnMouldBtnClick;
     }
 
@@ -160,7 +159,7 @@ public class UIController : MonoBehaviour
         // the shared belt don't reach mould selection.
         Singleton<SelectMouldController>.Instance.GetComponent<UiMouldDrag>().BlendOver();
         Singleton<SelectMouldController>.Instance.ShowSyringes();
-        EventTriggerListener.Get(StickOkbtn).onClick -= OnMouldBtnClick;
+        EventTriggerListener.Get(MouldOkBtn).onClick -= OnMouldBtnClick;
     }
 
     public void ShowStickBtnEffect()
@@ -215,8 +214,8 @@ public class UIController : MonoBehaviour
             {
                 CutFruitOkbtn.transform.GetChild(i).gameObject.SetActive(false);
             }
-            // Added on every call below 3 with no prior removal, so repeated calls stack handlers
-            // on CutFruitOkbtn.
+            // Removed first so a call per cut fruit leaves one handler on CutFruitOkbtn.
+            EventTriggerListener.Get(CutFruitOkbtn).onClick -= OnCutFruitBtnClick;
             EventTriggerListener.Get(CutFruitOkbtn).onClick += OnCutFruitBtnClick;
         }
     }

@@ -76,13 +76,15 @@ public class UiMouldDrag : MonoBehaviour
     }
     private void ItemDragValidate(object sender, ConveyorBeltDragValidationArgs e)
     {
+        mouldDragEffect.SetActive(false);
         // While the turntable spins a drop is refused and the item returns to the belt.
         if (selectMould.IsMouldTurntabling)
         {
             e.CurrentItem.Show();
+            Singleton<CutFruitController>.Instance.MouldLEfeect.SetActive(false);
+            Singleton<CutFruitController>.Instance.MouldREfeect.SetActive(false);
             return;
         }
-        mouldDragEffect.SetActive(false);
         PriceTag tmp = e.CurrentItem.GetComponentInChildren<PriceTag>();
         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit[] hits = Physics.RaycastAll(ray);

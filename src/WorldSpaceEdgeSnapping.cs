@@ -28,19 +28,21 @@ public class WorldSpaceEdgeSnapping : MonoBehaviour {
 	void Snap() {
 
 		Vector3 screenPos;
+		// z is the distance ScreenToWorldPoint projects to: the object's depth along the camera's
+		// view direction.
+		float depth = Vector3.Dot (transform.position - cam.transform.position, cam.transform.forward);
 		switch (snapTo) {
 		case Side.Left:
 		case Side.Bottom:
-			// z is the distance ScreenToWorldPoint projects to, taken as camera z minus object z.
 			// Left and Bottom share the screen origin corner.
-			screenPos = new Vector3 (0, 0, cam.transform.position.z - transform.position.z);
+			screenPos = new Vector3 (0, 0, depth);
 			break;
 		case Side.Right:
-			screenPos = new Vector3 (Screen.width, 0, cam.transform.position.z - transform.position.z);
+			screenPos = new Vector3 (Screen.width, 0, depth);
 			break;
 		case Side.Top:
 		default:
-			screenPos = new Vector3 (0, Screen.height, cam.transform.position.z - transform.position.z);
+			screenPos = new Vector3 (0, Screen.height, depth);
 			break;
 		}
 

@@ -16,7 +16,7 @@ public class YouTubeTV : MonoBehaviour, IPointerClickHandler
     private AnimationCurve _cursorClick;
     private bool _isAbleToPlayYouTube;
 
-    private int _curClickTime;
+    private int _curClickTime = -2;
 
     public bool IsShowInZh;
 
@@ -36,9 +36,9 @@ public class YouTubeTV : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        // Debounce on the wall-clock second (0-59). A click is ignored when its second is within 1
-        // of the last accepted one, e.g. a click at second 12 after one at 11.
-        int second = DateTime.Now.Second;
+        // Debounce on the whole second since startup. A click is ignored when its second is within
+        // 1 of the last accepted one, e.g. a click at second 12 after one at 11.
+        int second = (int)Time.realtimeSinceStartup;
         if (Mathf.Abs(second - _curClickTime) <= 1)
         {
             return;

@@ -92,9 +92,8 @@ namespace DraveTia
             if (keys.Length <= 0)
                 return;
 
-            // Scales Random.value by the key count and floors it, e.g. 0.7 with 3 keys picks index
-            // 2.
-            string key = keys[Mathf.FloorToInt(Random.value * keys.Length)];
+            // Any index from 0 to the key count less one, each as likely.
+            string key = keys[Random.Range(0, keys.Length)];
             PlaySound(key);
         }
 
@@ -111,7 +110,7 @@ namespace DraveTia
             if (keys.Length <= 0)
                 return;
 
-            string key = keys[Mathf.FloorToInt(Random.value * keys.Length)];
+            string key = keys[Random.Range(0, keys.Length)];
             PlaySoundInstance(key);
         }
 

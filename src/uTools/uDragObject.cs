@@ -31,7 +31,7 @@ namespace uTools
             Vector3 newPos = oldPos + new Vector3(eventData.delta.x, eventData.delta.y, 0);
             // Each drag event moves by the pointer delta over 0.02 s, starting from the current
             // local position.
-            uTweenPosition.Begin(gameObject, oldPos, newPos, 0.02f, 0f);
+            uTweenPosition.Begin(cacheTarget.gameObject, oldPos, newPos, 0.02f, 0f);
         }
     }
 }
