@@ -214,8 +214,8 @@ public class UIController : MonoBehaviour
             {
                 CutFruitOkbtn.transform.GetChild(i).gameObject.SetActive(false);
             }
-            // Removed first so a call per cut fruit leaves one handler on CutFruitOkbtn.
-            EventTriggerListener.Get(CutFruitOkbtn).onClick -= OnCutFruitBtnClick;
+            // Added on every call below 3 with no prior removal, so repeated calls stack handlers
+            // on CutFruitOkbtn.
             EventTriggerListener.Get(CutFruitOkbtn).onClick += OnCutFruitBtnClick;
         }
     }

@@ -76,6 +76,16 @@ public class HelperTests : EngineTest {
         Engine.Drag(handle, new Vector2(500, 350));
         Engine.Step();
         Assert.Equal(new Vector3(500, 350, 0), handle.transform.localPosition);
+
+        // With a target of its own, the target moves and the handle stays.
+        var bar = MainScene.Ui("bar", canvas, new Vector2(400, 600), new Vector2(100, 100));
+        var grip = MainScene.Ui("grip", canvas, new Vector2(700, 300), new Vector2(100, 100));
+        grip.AddComponent<Image>();
+        grip.AddComponent<uDragObject>().target = bar.GetComponent<RectTransform>();
+        Engine.Drag(grip, new Vector2(800, 350));
+        Engine.Step();
+        Assert.Equal(new Vector3(500, 650, 0), bar.transform.localPosition);
+        Assert.Equal(new Vector3(700, 300, 0), grip.transform.localPosition);
     }
 
     [Fact]
@@ -231,6 +241,14 @@ public class HelperTests : EngineTest {
         Near(new Vector3(1, -10, 0), bottom.position);
         Near(new Vector3(15, 2, -5), left.position);
         Near(new Vector3(-10, 2, 0), right.position);
+
+        // Facing +z from z = -10: +x on the right.
+        Camera.main.transform.position = new Vector3(0, 0, -10);
+        Camera.main.transform.rotation = Quaternion.identity;
+        var ahead = Snapped(WorldSpaceEdgeSnapping.Side.Right, 0);
+        Scenery.ActivateRoots();
+        Engine.Step();
+        Near(new Vector3(10, 2, 0), ahead.position);
     }
 
     [Fact]

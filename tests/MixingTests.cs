@@ -111,6 +111,49 @@ public class MixingTests : EngineTest {
     }
 
     [Fact]
+    public void AnOkShownWhileItsHideRunsStaysUpAndAFluidFillsFromWhereItStands() {
+        var ui = StartMixing().ui;
+        ui.ShowOkButton(false);
+        Engine.Run(1);
+        ui.HideOkButton();
+        Engine.Run(0.2f);
+        ui.ShowOkButton(false);
+        Engine.Run(1);
+        Assert.True(ui.okBtn.activeSelf);
+        Assert.True(ui.okBtn.GetComponent<UnityEngine.UI.Button>().enabled);
+        Assert.Equal(Vector3.one, ui.okBtn.transform.localScale);
+
+        var bowl = Scenery.Root("bowl").AddComponent<SourceBowl>();
+        bowl.fluid = Scenery.Obj("fluid", bowl.gameObject, new Vector3(0.1f, 0.05f, 0.2f));
+        Props.Renderer(bowl.fluid, "juice");
+        bowl.fluidEndY = 0.3f;
+        Scenery.ActivateRoots();
+        bowl.StartCoroutine(bowl.Fill(1, 0.5f));
+        Engine.Step();
+        Assert.InRange(bowl.fluid.transform.localPosition.y, 0.05f, 0.3f);
+        Engine.Run(1);
+        Assert.Equal(new Vector3(0.1f, 0.3f, 0.2f), bowl.fluid.transform.localPosition);
+    }
+
+    [Fact]
+    public void AFingerPassingThroughAValvesCentreDoesNotTurnIt() {
+        StartMixing();
+        Player.Run("wait 3");
+        var valve = Player.Find("阀门1");
+        Vector2 centre = Engine.ScreenPointOf(valve);
+        var exit = new Vector2(Mathf.Sin(Mathf.PI / 3), Mathf.Cos(Mathf.PI / 3));
+        Engine.SetMouse(centre + new Vector2(0, 120));
+        Engine.Step();
+        Engine.SetMouseButton(0, true);
+        Engine.Step();
+        Engine.SetMouse(centre + exit * 3);
+        Engine.Step();
+        Engine.SetMouse(centre + exit * 120);
+        Engine.Step();
+        Assert.Equal(0, valve.GetComponent<SpinGestureDetection>().Rotation, 3);
+    }
+
+    [Fact]
     public void SkipGivesEveryBowlAConfiguredFlavour() {
         var stage = StartMixing();
 

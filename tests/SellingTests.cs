@@ -109,7 +109,10 @@ public class SellingTests : EngineTest {
 
     [Fact]
     public void CustomersReactToTheirFruitsAndPayForJuicesAndFruits() {
-        var recorder = Record(StartSelling());
+        var selling = StartSelling();
+        var recorder = Record(selling);
+        // The coin reminder, on before the first coin, waits for coins to pulse.
+        selling.casher.coinScale.enabled = true;
         Perform(Sale(13, 4).Concat(Sale(4, 3)).Concat(Sale(4, 2)));
         var p = recorder.paid;
         Assert.Equal(new[] { "猕猴桃,香蕉", "生姜,辣椒", "洋葱" }, p.Select(x => x.fruits));
@@ -117,6 +120,9 @@ public class SellingTests : EngineTest {
         Assert.Equal(3, p[1].reaction);
         Assert.Equal(-1, p[2].reaction);
         Assert.Equal(new[] { 4, 3, 2 }, p.Select(x => x.coins));
+        p[2].buyer.GetComponent<Animator>().HostAnimationEvent("PlayEffect", "bad");
+        Assert.True(p[2].buyer.awfulFx.activeSelf);
+        AssertNoExceptions();
     }
 
     [Fact]
