@@ -35,7 +35,7 @@ namespace UnityEngine {
         public static NetworkReachability InternetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string ResourcesRoot { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        // host: raised once a frame with Time.deltaTime (step 9); by Reset. Subscribers are kept.
+        // host: raised once a frame with Time.deltaTime; by Reset. Subscribers are kept.
         public static event Action<float> TweenUpdate;
         public static event Action Resetting;
 
@@ -245,7 +245,7 @@ namespace UnityEngine {
         // A finished coroutine resumes whoever waits on it at once.
         internal static void CoroutineEnded(Coroutine co) {
             foreach (var w in coroutines.ToArray()) {
-                if (!w.done && w.wait == (object)co) {
+                if (!w.done && w.wait == co) {
                     w.wait = null;
                     w.Resume();
                 }

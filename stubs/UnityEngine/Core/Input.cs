@@ -16,7 +16,7 @@ namespace UnityEngine {
         public static int touchCount => touchList.Length;
         public static Touch[] touches => (Touch[])touchList.Clone();
 
-        // Frame step 2: edges against last frame's state.
+        // At the start of each frame: edges against last frame's state.
         internal static void BeginFrame() {
             for (int i = 0; i < 3; i++) {
                 down[i] = hostButtons[i] && !held[i];
