@@ -179,7 +179,7 @@ public event EventHandler OnMoveNext;
         CanMoveNext = false;
         // Lock further presses until the tween completes. The parent slides back by steps slots
         // over 1/moveSpeed seconds; e.g. steps 3 and stepSize (1,0,0) gives a shift of -3 on x.
-        anchorParent.DOLocalMove(anchorParentOrigin - (float)steps * stepSize, 1 / moveSpeed).OnComplete(() =>
+        anchorParent.DOLocalMove(anchorParentOrigin - steps * stepSize, 1 / moveSpeed).OnComplete(() =>
         {
             // Rotate the first steps items to the end of the list, keeping their order. This needs
             // at least one item in the list.
@@ -235,7 +235,7 @@ public event EventHandler OnMoveNext;
         CanMoveNext = false;
         // Slide forward by (Count-3) slots, then back; e.g. 10 items take 1.55s forward and 1.1s
         // back at moveSpeed 1. Input stays locked until the return finishes.
-        anchorParent.DOLocalMove(anchorParentOrigin - (float)(items.Count - 3) * stepSize, ((items.Count - 3) * 0.15f + 0.5f) / moveSpeed).OnComplete(() =>
+        anchorParent.DOLocalMove(anchorParentOrigin - (items.Count - 3) * stepSize, ((items.Count - 3) * 0.15f + 0.5f) / moveSpeed).OnComplete(() =>
         {
             anchorParent.DOLocalMove(anchorParentOrigin, ((items.Count - 3) * 0.1f + 0.4f) / moveSpeed).OnComplete(() =>
             {

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using System.Collections;// ReSharper disable InconsistentNaming
 
@@ -16,7 +15,7 @@ public class MixingTour : MonoBehaviour
     // Use this for initialization
     private void Start()
     {
-        GNotify.GAME.Watch("mix_hide_mixer_tour", new Action(this.HideTour));
+        GNotify.GAME.Watch("mix_hide_mixer_tour", HideTour);
         foreach (var valveControl in valves)
         {
             // Completing a valve zeroes the timer, so the next idle hint comes on the following
@@ -29,7 +28,7 @@ public class MixingTour : MonoBehaviour
     {
         // Unwatching with a new delegate relies on delegate equality to match the one registered
         // in Start.
-        GNotify.GAME.Unwatch("mix_hide_mixer_tour", new Action(this.HideTour));
+        GNotify.GAME.Unwatch("mix_hide_mixer_tour", HideTour);
     }
 
     private void HideTour()

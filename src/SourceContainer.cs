@@ -170,7 +170,7 @@ public class SourceContainer : MonoBehaviour
         }
 
         // One rotation tween turns the disk back to 90 degrees, whichever bowls were enlarged.
-        var anim = DOTween.To(() => rotation, (val) => rotation = val, new Vector3(0, 90, 0), duration);
+        DOTween.To(() => rotation, (val) => rotation = val, new Vector3(0, 90, 0), duration);
     }
 
     public void GoToFinalPosition()

@@ -104,7 +104,7 @@ public class SpiningDisk : MonoBehaviour {
 						continue;
 					rotateFinger = -1;
 					Vector2 d = touch.position - this.lastRotatePoint;
-					float p = d.y / (float)Screen.height;
+					float p = d.y / Screen.height;
 				}
 			}
 		}

@@ -475,15 +475,13 @@ public class SyringesManager : Singleton<SyringesManager>
 
     public float GetBlendShapeWeight(int i, string st, int index = 0)
     {
-        float origin = cutSyringesList[i].Find(st).GetComponent<SkinnedMeshRenderer>().GetBlendShapeWeight(index);
-        return origin;
+        return cutSyringesList[i].Find(st).GetComponent<SkinnedMeshRenderer>().GetBlendShapeWeight(index);
     }
 
     public float GetBlendShapeWeight()
     {
-        float origin = cutSyringesList[syringesID].Find("汁液").GetComponent<SkinnedMeshRenderer>()
+        return cutSyringesList[syringesID].Find("汁液").GetComponent<SkinnedMeshRenderer>()
             .GetBlendShapeWeight(1);
-        return origin;
     }
 
     public void HideCutSyringesGo()

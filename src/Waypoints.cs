@@ -27,7 +27,7 @@ public class Waypoints : MonoBehaviour {
 		points = new Vector3[resolution];
 
 		for (int i = 0; i < resolution; i++) {
-			Vector3 localPosition = curve.GetVector((float)i / (float)resolution);
+			Vector3 localPosition = curve.GetVector((float)i / resolution);
 			points [i] = localPosition;
 		}
 

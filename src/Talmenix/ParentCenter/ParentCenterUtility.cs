@@ -10,8 +10,7 @@ namespace Talmenix.ParentCenter
 	    /// </summary>
 	    public static float TimeToNumber(int hour, int miniute, int second)
 	    {
-	        float total = (second / 60f + miniute) / 60f + hour;
-	        return total;
+	        return (second / 60f + miniute) / 60f + hour;
 	    }
 	
 	    public static float TimeToNumber(PCTime time)
