@@ -42,7 +42,7 @@ public class GingerGuideLine : GuideLinesController
                 gos[i].transform.DOMoveX(MoveDistance, 0.5f).SetEase(Ease.Linear);
                 // Each cut pushes the next slide 0.03 further on x, so slices stack in a row
                 // instead of overlapping.
-                MoveDistance += 0.03f;
+                MoveDistance += step;
             }
         }
         // The index must advance before ShowGuideLine so the next line, not the one just cut, is

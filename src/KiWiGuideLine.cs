@@ -47,7 +47,7 @@ public class KiWiGuideLine : GuideLinesController
                 gos[i].transform.DOMoveX(MoveDistance, 0.5f).SetEase(Ease.Linear);
                 // 0.03 added per cut spaces the slices along x, e.g. three cuts end at start,
                 // +0.03 and +0.06.
-                MoveDistance += 0.03f;
+                MoveDistance += step;
             }
         }
         // Advanced before showing, so ShowGuideLine gets the following line.
