@@ -30,13 +30,13 @@ public class BlenderWaterV2 : MonoBehaviour {
         // Ends at alpha 0.6. The particles switch to the new colour at once, while the mesh fades
         // over 1.5 s.
         col.a = 0.6f;
-        var cc = meshRend.material.GetColor("_Color");
+        var startColor = meshRend.material.GetColor("_Color");
         var t = 0f;
         particleRend.material.SetColor("_TintColor", col);
         var tween = DOTween.To(() => t, (val) => {
             t = val;
         }, 1, time).OnUpdate(() => {
-            meshRend.material.SetColor("_Color", Color.Lerp(cc, col, t));
+            meshRend.material.SetColor("_Color", Color.Lerp(startColor, col, t));
         });
         
         yield return tween.WaitForCompletion();

@@ -10,9 +10,9 @@ public class FlavorConfig : ScriptableObject {
     /// opaque magenta.
     /// </summary>
     public Color GetColor(int fir, int sec) {
-        var temp = items.Where(a => a.from == fir && a.to == sec).FirstOrDefault();
-        if (temp != null) {
-            return temp.color;
+        var item = items.Where(a => a.from == fir && a.to == sec).FirstOrDefault();
+        if (item != null) {
+            return item.color;
         }
 
         return new Color(1, 0, 1, 1);

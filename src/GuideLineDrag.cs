@@ -16,7 +16,7 @@ public class GuideLineDrag : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     bool isStart = true;
     private Vector3 start = new Vector3();
     private Vector3 end = new Vector3();
-    Vector3 temp;
+    Vector3 swipe;
     CutFruitController cutFruitController;
     GuideLinesController iGuideLineController;
     Vector3 imageoriginPos;
@@ -25,7 +25,7 @@ public class GuideLineDrag : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     GameObject cuttingEffect;
     bool isShowCuttingEffect = false;
     float bananadistance;
-    int index;
+    int dragCount;
 
     private void Awake()
     {
@@ -192,7 +192,7 @@ public class GuideLineDrag : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
         cutFruitController.CuttingEffect.transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition + Vector3.forward * cutFruitController.cuttingEffectTemp);
         // Counts drag events; a release needs more than one to count as a swipe, so taps are
         // rejected.
-        index++;
+        dragCount++;
     }
 
     public void OnPointerDown(PointerEventData eventData)
@@ -232,13 +232,13 @@ public class GuideLineDrag : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
         else
         {
             // start minus end: positive y means a downward swipe, negative x a swipe to the right.
-            temp = start - end;
-            Debug.Log(temp);
+            swipe = start - end;
+            Debug.Log(swipe);
             if (iGuideLineController.IFuiFruitName == FruitName.Chocolate && iGuideLineController.GuideLineItemIndex >= 2)
             {
                 // Chocolate from the third line on wants a rightward swipe that rises no more than
                 // 200 px.
-                if (temp.x < 0 && temp.y < 200)
+                if (swipe.x < 0 && swipe.y < 200)
                 {
                     Debug.Log("开始切水果");
                     CommonFruitCreate();
@@ -247,9 +247,9 @@ public class GuideLineDrag : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
             else
             {
                 // Other fruit need a downward swipe over 120 px.
-                if (temp.y > 120&& index > 1)
+                if (swipe.y > 120&& dragCount > 1)
                 {
-                    temp = Vector3.zero;
+                    swipe = Vector3.zero;
                     CommonFruitCreate();
                 }
             }
@@ -267,7 +267,7 @@ public class GuideLineDrag : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
             iGuideLineController.IsInputUp = true;
             isStart = true;
         // Reset on every release so the next swipe counts its drags from zero.
-        index = 0;
+        dragCount = 0;
     }
 
     /// <summary>
@@ -276,11 +276,11 @@ public class GuideLineDrag : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     void OperationCutBanana()
     {
 
-        temp = start - end;
-        Debug.Log(temp);
+        swipe = start - end;
+        Debug.Log(swipe);
         Debug.Log(cutFruitController.bananaIndex);
         // Banana steps 0 and 1 accept a swipe that moves right and upward.
-        if (temp.x < 0 && temp.y < 0)
+        if (swipe.x < 0 && swipe.y < 0)
         {
 
             if (cutFruitController.bananaIndex == 0 || cutFruitController.bananaIndex == 1)
@@ -291,13 +291,13 @@ public class GuideLineDrag : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
         }
         // Step 2 wants a mostly horizontal rightward swipe: over 100 px in x, y change between -50
         // and 100.
-        if (temp.x < -100 && temp.y < 100&&temp.y>-50 && cutFruitController.bananaIndex == 2)
+        if (swipe.x < -100 && swipe.y < 100&&swipe.y>-50 && cutFruitController.bananaIndex == 2)
         {
             BananaCreate();
             return;
         }
         // Step 3 accepts any swipe not moving left, with at most 300 px downward.
-        if (temp.y <= 300 &&temp.x<=0&& cutFruitController.bananaIndex == 3)
+        if (swipe.y <= 300 &&swipe.x<=0&& cutFruitController.bananaIndex == 3)
         {
             BananaCreate();
             return;

@@ -99,8 +99,8 @@ public class MixingMachine : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     {
         // Average drained fraction over all valves; 0 means empty and 1 means every valve is fully
         // drained. An empty valves array divides by zero.
-        var fluidLeft = valves.Sum(a => 1.0f - a.FluidLeft) / valves.Length;
-        water.SetWaterLevel(fluidLeft);
+        var waterLevel = valves.Sum(a => 1.0f - a.FluidLeft) / valves.Length;
+        water.SetWaterLevel(waterLevel);
 
         // The water level above is updated every frame, even before the mixer is started.
         if (!Started || MixCompleted || !anim.enabled)

@@ -19,7 +19,7 @@ public class MixingMachineWaves : MonoBehaviour
     private void Start()
     {
         water = GetComponent<DynamicWater>();
-        StartCoroutine(Test());
+        StartCoroutine(RandomSplashes());
     }
 
     private void OnMouseDown()
@@ -49,7 +49,7 @@ public class MixingMachineWaves : MonoBehaviour
         OnMouseDown();
     }
 
-    IEnumerator Test()
+    IEnumerator RandomSplashes()
     {
         while(true)
         {

@@ -49,7 +49,7 @@ public class Mould : MonoBehaviour
     /// <summary>
     /// 设置是否开始计时
     /// </summary>
-    public void SetIceGreamPauseTimer(bool isPause)
+    public void SetIceGreamPauseTimer(bool isStart)
     {
         // The index is shared through the selecting controller, so once every popsicle in this
         // mould has been handled any further pause or start request is ignored.
@@ -57,14 +57,14 @@ public class Mould : MonoBehaviour
         {
             return;
         }
-        if (isPause)
+        if (isStart)
         {
             Debug.Log("开始添加雪糕");
             // Child 0 is the juice model; it is shown only when timing starts, never hidden here
             // when pausing.
             IceGream[imController.operatorIceGreamIndex].transform.GetChild(0).gameObject.SetActive(true);
         }
-        IceGream[imController.operatorIceGreamIndex].GetComponent<IceGream>().SetStartTimer(isPause);
+        IceGream[imController.operatorIceGreamIndex].GetComponent<IceGream>().SetStartTimer(isStart);
     }
 
 

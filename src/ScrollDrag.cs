@@ -12,7 +12,7 @@ public class ScrollDrag : MonoBehaviour, IDragHandler, IPointerUpHandler, IPoint
     bool isSocend;
     Vector3 start;
     Vector3 end;
-    Vector3 temp;
+    Vector3 swipe;
     void Start()
     {
     }
@@ -31,10 +31,10 @@ public class ScrollDrag : MonoBehaviour, IDragHandler, IPointerUpHandler, IPoint
             return;
         DraveTia.SoundMaster.Ins.PlayObjectSound("039");
         end = Input.mousePosition;
-        temp = start - end;
-        // Both tests together reduce to temp.x >= 0. Any release level with or left of the press
+        swipe = start - end;
+        // Both tests together reduce to swipe.x >= 0. Any release level with or left of the press
         // counts, including a tap that does not move.
-        if (temp.x >= 0 && temp.y <= 0 || temp.x >= 0 && temp.y >= 0)
+        if (swipe.x >= 0 && swipe.y <= 0 || swipe.x >= 0 && swipe.y >= 0)
         {
             Singleton<SelectStickController>.Instance.stickMoveGuide.SetActive(false);
             // Later releases return at the isInput check above, so one swipe advances at most one

@@ -48,7 +48,7 @@ public class SpinGestureDetection : MonoBehaviour {
 	// the angle of the pivot to the finger when finger was pressed
 	float angle;
 	// the angle about rotationAxis when finger was pressed
-	float initZ;
+	float initAngle;
 
 	// the angle of the pivot to the finger in the last frame
 	private float lastAngle;
@@ -104,7 +104,7 @@ public class SpinGestureDetection : MonoBehaviour {
 		lastAngle = angle;
 
 		// record the current angle about the chosen axis, as ApplyRotation replaces it
-		initZ = AxisAngle();
+		initAngle = AxisAngle();
 
 		// With a limit, the pop-up scale is skipped once Rotation already sits at maxRotation,
 		// because Update releases that press on its first frame.
@@ -162,7 +162,7 @@ public class SpinGestureDetection : MonoBehaviour {
 		// reference is re-based instead of turning. Radius 100 px gives a 20 px dead zone.
 		if (tapToCenter.magnitude < radiusInScreenSpace*0.2f) {
 			angle = Mathf.Atan2(tapToCenter.y, tapToCenter.x) * Mathf.Rad2Deg;
-			initZ = AxisAngle();
+			initAngle = AxisAngle();
 			// Re-based too, so the first move out of the dead zone is measured from here.
 			lastAngle = angle;
 			return;
@@ -206,7 +206,7 @@ public class SpinGestureDetection : MonoBehaviour {
 				// the gesture's angle offseted from first input
 				float gestureAngle = currentAngle - angle;
 				// the actual rotation
-				float final = initZ + gestureAngle * rotationMultiplier;
+				float final = initAngle + gestureAngle * rotationMultiplier;
 
 				// finaly, rotate the gameObject
 				ApplyRotation (final);
@@ -217,11 +217,11 @@ public class SpinGestureDetection : MonoBehaviour {
 		{
 			// recalculate the relation between current point to center
 			if (currentAngle - lastAngle != 0) {
-				// A move against the allowed direction re-bases angle and initZ, so a later
+				// A move against the allowed direction re-bases angle and initAngle, so a later
 				// forward drag starts from here without a jump. Rotates reports only these reverse
 				// moves.
 				angle = currentAngle;
-				initZ = AxisAngle();
+				initAngle = AxisAngle();
 
 				if (Rotates != null)
 					Rotates.Invoke(this, new SpinEventArgs(currentAngle - lastAngle));

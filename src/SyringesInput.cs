@@ -46,7 +46,7 @@ public class SyringesInput : MonoBehaviour, IPointerDownHandler, IDragHandler, I
         if (manager.curSyrinesIsHide || manager.GetStartLoser()) return;
         if (!SyringesManager.m_IsChooseMould && manager.isSuck) return;
         manager.syringesID = manager.cutSyringesList.IndexOf(transform);
-        if (SyringesManager.m_IsChooseMould && manager.GetSyrinesWeight()) return;
+        if (SyringesManager.m_IsChooseMould && manager.IsSyrinesEmpty()) return;
         held = true;
         Singleton<SelectMouldController>.Instance.IsGuideTimer = false;
         transform.DOKill();

@@ -306,7 +306,7 @@ public class SyringesManager : Singleton<SyringesManager>
     public void SetSyringesBlendShapeWeight(float sum)
     {
         cutSyringesList[syringesID].Find("汁液").GetComponent<SkinnedMeshRenderer>().SetBlendShapeWeight(1, sum);
-        // The threshold of 10 matches ReturnOriginPos, GetSyrinesWeight and CurSyrinesTweenHide:
+        // The threshold of 10 matches ReturnOriginPos, IsSyrinesEmpty and CurSyrinesTweenHide:
         // at 10 or less the syringe counts as empty and drains, above 10 it goes back to its
         // origin.
         if (GetBlendShapeWeight(syringesID, "汁液", 1) <= 10)
@@ -349,7 +349,7 @@ public class SyringesManager : Singleton<SyringesManager>
         }
     }
 
-    public bool GetSyrinesWeight()
+    public bool IsSyrinesEmpty()
     {
         if (GetBlendShapeWeight(syringesID, "汁液", 1) <= 10)
         {

@@ -85,7 +85,7 @@ public class UiMouldDrag : MonoBehaviour
             Singleton<CutFruitController>.Instance.MouldREfeect.SetActive(false);
             return;
         }
-        PriceTag tmp = e.CurrentItem.GetComponentInChildren<PriceTag>();
+        PriceTag priceTag = e.CurrentItem.GetComponentInChildren<PriceTag>();
         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit[] hits = Physics.RaycastAll(ray);
         // Every hit along the ray is tested, so the collider is found even behind other geometry.
@@ -94,7 +94,7 @@ public class UiMouldDrag : MonoBehaviour
             if (raycastHit.collider.name == "mouldCollider")
             {
                 
-                if (tmp.buyProp.IsCanDrag)
+                if (priceTag.buyProp.IsCanDrag)
                 {
                     DraveTia.SoundMaster.Ins.PlayObjectSound("032");
 

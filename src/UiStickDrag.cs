@@ -55,14 +55,14 @@ public class UiStickDrag : MonoBehaviour
 
     private void ItemDragValidate(object sender, ConveyorBeltDragValidationArgs e)
     {
-        PriceTag tmp = e.CurrentItem.GetComponentInChildren<PriceTag>();
+        PriceTag priceTag = e.CurrentItem.GetComponentInChildren<PriceTag>();
         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit[] hits = Physics.RaycastAll(ray);
         foreach (RaycastHit raycastHit in hits)
         {
             if (raycastHit.collider.name == "选棒子" )
             {
-                if (tmp.buyProp.IsCanDrag)
+                if (priceTag.buyProp.IsCanDrag)
                 {
                     SoundMaster.Ins.PlayObjectSound("038");
                     string[] schoolSectionIDStr = {
